@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Places.Views;
+
+namespace Places.Menu
+{
+    public class MenuListData : List<MenuItem>
+    {
+        public MenuListData()
+        {
+            Add(new MenuItem() { Title = "Usuario", IconSource = "info", TargetType = typeof(UserInfo) });
+            // No TargetType here, so selecting this entry has no page to open.
+            Add(new MenuItem() { Title = "Cerrar sesión", IconSource = "Logoff" });
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Places.ViewModels.Base;
+
+namespace Places.ViewModels
+{
+    public class MainViewModel : ViewModelBase
+    {
+        public MainViewModel()
+        {
+        }
+    }
+}

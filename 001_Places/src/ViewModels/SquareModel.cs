@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Net.NetworkInformation;
+using Rg.Plugins.Popup.Animations;
+using Xamarin.Forms.Maps;
+
+namespace Places.ViewModels
+{
+    /// <summary>
+    /// A list of map positions together with a level and a date.
+    /// </summary>
+    public class SquareModel
+    {
+        public List<Position> Positions { get; set; }
+        public int Level { get; set; }
+        public DateTime Date { get; set; }
+    }
+}

@@ -1,0 +1,43 @@
+using System.ComponentModel;
+
+using Xamarin.Forms.Platform.Android;
+using Xamarin.Forms.Maps.Android;
+
+using Places.Controls;
+using Android.Gms.Maps.Model;
+
+using Android.Text.Method;
+using Android.Text;
+using Android.Widget;
+using Android.Graphics;
+
+namespace Places.Droid.Renderers
+{
+    /// <summary>
+    /// Adds a URL tile overlay built from the element's MapTileTemplate.
+    /// </summary>
+    public class CustomMapRendererTitle : MapRenderer
+    {
+        Android.Gms.Maps.MapView map;
+        CustomTileProvider tileProvider;
+        CustomMapTitle customMap;
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            // Runs on every element property change, and each run adds another overlay on top of
+            // those added before.
+            map = Control;
+            customMap = (CustomMapTitle)sender;
+
+            // Generate our custom tile provider and set the settings
+            var tileProvider = new CustomTileProvider(512, 512, customMap.MapTileTemplate);
+            var tileOverlayOption = new TileOverlayOptions().InvokeTileProvider(tileProvider);
+            // NativeMap is null until the map is ready, so changes before then add no overlay.
+            if (NativeMap != null)
+            {
+                NativeMap.AddTileOverlay(tileOverlayOption);
+            }
+        }
+    }
+}
