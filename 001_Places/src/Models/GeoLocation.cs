@@ -21,7 +21,7 @@ namespace Places.Models
             // exception.
             try
             {
-                string[] resultArray = "-33.43076,-70.62801".Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                string[] resultArray = location.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                 // Invariant culture keeps '.' as the decimal separator whatever the device locale
                 // is.
                 result.Latitude = Double.Parse(resultArray[0], CultureInfo.InvariantCulture);

@@ -92,6 +92,7 @@ namespace Places.ViewModels
 
         void ShowAlert(string data)
         {
+            _dialogService.ShowAlertAsync("Quedan 30 minutos para que finalice " + data, "Favorito", "Ok");
         }
 
         async void OnSelectPlace(Place item)

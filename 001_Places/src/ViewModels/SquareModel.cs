@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
-using Rg.Plugins.Popup.Animations;
 using Xamarin.Forms.Maps;
 
 namespace Places.ViewModels

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Places.Services.Authentication;
-using Rg.Plugins.Popup.Animations;
 using Xamarin.Forms;
 
 namespace Places.ViewModels

@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Places.Views
 {
-    public partial class MainPage : TabbedPage
+    public partial class MainPage : Xamarin.Forms.TabbedPage
     {
         private MainViewModel _model;
         public MainPage()

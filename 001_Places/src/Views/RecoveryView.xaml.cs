@@ -1,6 +1,5 @@
 using Places.Controls;
 using Places.ViewModels;
-using Places.Views.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -31,7 +31,7 @@ namespace Places.Views
                 // Runs on a worker thread so the page appears without waiting; the load starts
                 // only while AppSettings.UserRegister is null, and each appearance in that state
                 // starts another.
-                System.Threading.Tasks.Task.Run(async () => await model.InitializeAsync());
+                System.Threading.Tasks.Task.Run(async () => await model.InitializeAsync(null));
             }
         }
     }

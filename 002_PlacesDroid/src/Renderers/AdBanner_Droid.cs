@@ -5,6 +5,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Places.Views.AdBanner), typeof(Places.Droid.Renderers.AdBanner_Droid))]
 namespace Places.Droid.Renderers
 {
 

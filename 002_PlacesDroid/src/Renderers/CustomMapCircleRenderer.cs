@@ -11,6 +11,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps.Android;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Places.Controls.CustomMapCircle), typeof(Places.Droid.Renderers.CustomMapCircleRenderer))]
 namespace Places.Droid.Renderers
 {
     /// <summary>

@@ -21,6 +21,7 @@ using Android.Net;
 using Places.Models;
 using Places.ViewModels;
 
+[assembly: ExportRenderer(typeof(Places.Controls.CustomMapPolygon), typeof(Places.Droid.Renderers.CustomMapPolygonRenderer))]
 namespace Places.Droid.Renderers
 {
     /// <summary>

@@ -1,5 +1,7 @@
 using System.ComponentModel;
 
+using Android.Content;
+
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Maps.Android;
 
@@ -11,6 +13,7 @@ using Android.Text;
 using Android.Widget;
 using Android.Graphics;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Places.Controls.CustomMapTitle), typeof(Places.Droid.Renderers.CustomMapRendererTitle))]
 namespace Places.Droid.Renderers
 {
     /// <summary>
@@ -21,6 +24,10 @@ namespace Places.Droid.Renderers
         Android.Gms.Maps.MapView map;
         CustomTileProvider tileProvider;
         CustomMapTitle customMap;
+
+        public CustomMapRendererTitle(Context context) : base(context)
+        {
+        }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {

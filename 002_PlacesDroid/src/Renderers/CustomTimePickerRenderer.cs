@@ -7,6 +7,7 @@ using System.ComponentModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Places.Controls.CustomTimePicker), typeof(Places.Droid.Renderers.CustomTimePickerRenderer))]
 namespace Places.Droid.Renderers
 {
     /// <summary>

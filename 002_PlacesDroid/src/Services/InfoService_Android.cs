@@ -5,6 +5,7 @@ using Places.Helpers;
 using Places.Services.Info;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(Places.Droid.Services.InfoService_Android))]
 namespace Places.Droid.Services
 {
     /// <summary>

@@ -3,7 +3,6 @@ using Places.Services.Places;
 using Places.Services.Location;
 using Places.Services.Suggestion;
 using Places.Services.Authentication;
-using Places.Services.Settings;
 using Places.Services.Dialog;
 using System;
 

@@ -1,0 +1,7 @@
+namespace Places.Controls
+{
+    public enum KeyboardReturnType
+    {
+        Default
+    }
+}

@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace Places.Interfaces
+{
+    public interface ISQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}

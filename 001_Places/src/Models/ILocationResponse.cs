@@ -1,0 +1,8 @@
+namespace Places.Models
+{
+    public interface ILocationResponse
+    {
+        double Latitude { get; }
+        double Longitude { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Places.Models
+{
+    public enum MenuItemType
+    {
+        Home,
+        Settings,
+        MyRoom,
+        Suggestions,
+        Concierge,
+        Logout
+    }
+}

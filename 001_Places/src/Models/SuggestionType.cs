@@ -1,0 +1,8 @@
+namespace Places.Models
+{
+    public enum SuggestionType
+    {
+        Restaurant,
+        Event
+    }
+}

@@ -1,0 +1,6 @@
+namespace Places.Services.Places
+{
+    public class FakePlaceService : IPlaceService
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Places.Services.Places
+{
+    public interface IPlaceService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Places.Utils
+{
+    public interface IKeyboardHelper
+    {
+        void HideKeyboard();
+    }
+}

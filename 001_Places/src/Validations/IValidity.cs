@@ -1,0 +1,7 @@
+namespace Places.Validations
+{
+    public interface IValidity
+    {
+        bool IsValid { get; set; }
+    }
+}

@@ -1,0 +1,71 @@
+// Stand-in for the FFImageLoading.Forms package (not served here): CachedImage, an Image with the cache settings the app's XAML sets.
+using System;
+using System.Globalization;
+using FFImageLoading.Cache;
+using Xamarin.Forms;
+
+namespace FFImageLoading.Forms
+{
+    public class CachedImage : Image
+    {
+        public static readonly BindableProperty CacheTypeProperty =
+            BindableProperty.Create(nameof(CacheType), typeof(CacheType?), typeof(CachedImage), null);
+
+        public static readonly BindableProperty CacheDurationProperty =
+            BindableProperty.Create(nameof(CacheDuration), typeof(TimeSpan?), typeof(CachedImage), null,
+                validateValue: (bindable, value) => value == null || (TimeSpan)value >= TimeSpan.Zero);
+
+        public static readonly BindableProperty DownsampleToViewSizeProperty =
+            BindableProperty.Create(nameof(DownsampleToViewSize), typeof(bool), typeof(CachedImage), false);
+
+        /// <summary>
+        /// Where loaded images are kept; null leaves it to the loader (memory and disk).
+        /// </summary>
+        public CacheType? CacheType
+        {
+            get { return (CacheType?)GetValue(CacheTypeProperty); }
+            set { SetValue(CacheTypeProperty, value); }
+        }
+
+        /// <summary>
+        /// How long a disk copy stays valid. In XAML a bare number is days ("30"); a time span
+        /// text ("1.12:00:00") is read as such.
+        /// </summary>
+        [TypeConverter(typeof(CacheDurationConverter))]
+        public TimeSpan? CacheDuration
+        {
+            get { return (TimeSpan?)GetValue(CacheDurationProperty); }
+            set { SetValue(CacheDurationProperty, value); }
+        }
+
+        /// <summary>
+        /// Whether images are decoded at the view's size rather than their own.
+        /// </summary>
+        public bool DownsampleToViewSize
+        {
+            get { return (bool)GetValue(DownsampleToViewSizeProperty); }
+            set { SetValue(DownsampleToViewSizeProperty, value); }
+        }
+    }
+
+    public sealed class CacheDurationConverter : TypeConverter
+    {
+        public override object ConvertFromInvariantString(string value)
+        {
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return null;
+            }
+            var text = value.Trim();
+            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var days))
+            {
+                return TimeSpan.FromDays(days);
+            }
+            if (TimeSpan.TryParse(text, CultureInfo.InvariantCulture, out var span))
+            {
+                return span;
+            }
+            throw new InvalidOperationException($"Cannot convert \"{value}\" into a cache duration.");
+        }
+    }
+}

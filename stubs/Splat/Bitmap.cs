@@ -1,0 +1,88 @@
+// Stand-in for the Splat package (not served here): bitmaps loaded by resource name, as Acr.UserDialogs takes them.
+using System;
+using System.Threading.Tasks;
+
+namespace Splat
+{
+    public interface IBitmap : IDisposable
+    {
+        float Width { get; }
+
+        float Height { get; }
+    }
+
+    public interface IBitmapLoader
+    {
+        Task<IBitmap> LoadFromResource(string source, float? desiredWidth, float? desiredHeight);
+    }
+
+    public static class BitmapLoader
+    {
+        static IBitmapLoader _current = new ResourceBitmapLoader();
+
+        /// <summary>
+        /// The loader in use; a platform may set its own. Setting null is refused.
+        /// </summary>
+        public static IBitmapLoader Current
+        {
+            get { return _current; }
+            set { _current = value ?? throw new ArgumentNullException(nameof(value)); }
+        }
+    }
+
+    /// <summary>
+    /// A bitmap named by a platform resource (a drawable on the phone); it knows its name and size.
+    /// </summary>
+    public sealed class ResourceBitmap : IBitmap
+    {
+        public ResourceBitmap(string source, float width, float height)
+        {
+            Source = source;
+            Width = width;
+            Height = height;
+        }
+
+        public string Source { get; }
+
+        public float Width { get; }
+
+        public float Height { get; }
+
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose()
+        {
+            IsDisposed = true;
+        }
+
+        public override string ToString()
+        {
+            return Source;
+        }
+    }
+
+    /// <summary>
+    /// Loads a bitmap by resource name; with no desired size the size is left at zero for the
+    /// platform to fill when it draws.
+    /// </summary>
+    public sealed class ResourceBitmapLoader : IBitmapLoader
+    {
+        public Task<IBitmap> LoadFromResource(string source, float? desiredWidth, float? desiredHeight)
+        {
+            if (source == null)
+            {
+                throw new ArgumentNullException(nameof(source));
+            }
+            if (source.Trim().Length == 0)
+            {
+                throw new ArgumentException("A resource name is required.", nameof(source));
+            }
+            if (desiredWidth < 0 || desiredHeight < 0)
+            {
+                throw new ArgumentOutOfRangeException(desiredWidth < 0 ? nameof(desiredWidth) : nameof(desiredHeight));
+            }
+            IBitmap bitmap = new ResourceBitmap(source.Trim(), desiredWidth ?? 0f, desiredHeight ?? 0f);
+            return Task.FromResult(bitmap);
+        }
+    }
+}

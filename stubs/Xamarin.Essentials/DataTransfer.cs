@@ -1,0 +1,48 @@
+// Stand-in for Xamarin.Essentials' share sheet (DataTransfer, which the real package no longer has): a share is printed to standard output.
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public class ShareTextRequest
+    {
+        public string Title { get; set; }
+
+        public string Subject { get; set; }
+
+        public string Text { get; set; }
+
+        public string Uri { get; set; }
+    }
+
+    public static class DataTransfer
+    {
+        /// <summary>
+        /// Raised with each request after it is printed, for whatever stands in for the share sheet.
+        /// </summary>
+        public static event EventHandler<ShareTextRequest> Requested;
+
+        /// <summary>
+        /// Prints one line: "Share: " then the title, subject, text and uri that are set, joined by " | ".
+        /// </summary>
+        public static Task RequestAsync(ShareTextRequest request)
+        {
+            if (request == null)
+            {
+                throw new ArgumentNullException(nameof(request));
+            }
+            if (string.IsNullOrEmpty(request.Text) && string.IsNullOrEmpty(request.Uri))
+            {
+                throw new ArgumentException("A share needs a text or a uri.", nameof(request));
+            }
+            var parts = new[] { request.Title, request.Subject, request.Text, request.Uri }
+                .Where(p => !string.IsNullOrEmpty(p))
+                .Select(p => p.Replace("\r", " ").Replace("\n", " "));
+            Console.Out.WriteLine("Share: " + string.Join(" | ", parts));
+            Console.Out.Flush();
+            Requested?.Invoke(null, request);
+            return Task.CompletedTask;
+        }
+    }
+}
