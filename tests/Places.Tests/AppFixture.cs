@@ -57,10 +57,12 @@ namespace Places.Tests
         public string StartPassword { get; }
 
         /// <summary>
-        /// Back to a signed-out app on LoginView, as after a log out, with nothing queued.
+        /// Back to a signed-out app on LoginView, as after a log out, with nothing queued and the
+        /// server URL on the fixture's API.
         /// </summary>
         public void Reset()
         {
+            App.Settings.URL = ApiUrl;
             while (PopupNavigation.Instance.PopupStack.Count > 0)
             {
                 PopupNavigation.Instance.PopAsync().Wait();
