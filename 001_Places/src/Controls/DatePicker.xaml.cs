@@ -175,6 +175,14 @@ namespace Places.Controls
         {
             Rectangle bounds = BoundsInAbsoluteLayout;
 
+            // SelectedDate is pushed only when set, so a null selection leaves the drop-down's own
+            // value as it is. It is pushed before the views are added, because every set raises
+            // ValueChanged, whose handler closes the drop-down.
+            if (SelectedDate != null)
+            {
+                DropDown.SelectedDate = SelectedDate;
+            }
+
             // The overlay must be added before the drop-down so the drop-down sits above it in
             // z-order. The overlay then catches only taps outside the calendar, and those close
             // it.
@@ -186,14 +194,8 @@ namespace Places.Controls
             // This first position is provisional because the drop-down's size is unknown until
             // layout. SizeChanged then re-centres it under _point.
             AbsoluteLayoutParent.Children.Add(DropDown, new Point(bounds.X + 1, bounds.Y + bounds.Height));
-            // With no selection, the calendar opens on the current month. SelectedDate is pushed
-            // only when set, so a null selection leaves the drop-down's own value as it is.
+            // With no selection, the calendar opens on the current month.
             DropDown.DisplayedDate = SelectedDate ?? DateTime.Now;
-
-            if (SelectedDate != null)
-            {
-                DropDown.SelectedDate = SelectedDate;
-            }
         }
 
         DatePickerDropDown DropDown
