@@ -240,7 +240,7 @@ namespace Places.ViewModels
                 _shapeCoordinates = new List<SquareModel>();
                 List<SquareModel> currentsShapes = new List<SquareModel>();
                 IsBusy = true;
-                var result = await _suggestionService.GetSquaresAsync(new Position(Top, Left), new Position(Bottom, Right), ConvertToDateTime(Start.Value, StartTime.Value), ConvertToDateTime(End.Value, EndTime.Value));
+                var result = await _suggestionService.GetSquaresAsync(new Position(Top, Left), new Position(Bottom, Right), ConvertToDateTime(Start.Value, StartTime.Value), ConvertToDateTime(Start.Value, EndTime.Value));
                 var popularTimes = await _suggestionService.GetPopularTimesAsync(new Position(Top, Left), new Position(Bottom, Right), ConvertToDateTime(Start.Value, StartTime.Value));
                 List<CustomCircle> places = new List<CustomCircle>();
                 if (result.Count > 0)
@@ -317,7 +317,7 @@ namespace Places.ViewModels
         }
         DateTime ConvertToDateTime(DateTime date, TimeSpan time)
         {
-            return new DateTime(date.Year, date.Month, date.Day, time.Hours, 0, 0);
+            return new DateTime(date.Year, date.Month, date.Day, time.Hours, time.Minutes, time.Seconds);
         }
         public void SetLocation(double latitude = -33.321101, double longitude = -70.837450)
         {
