@@ -249,17 +249,17 @@ namespace Places.ViewModels
             var filter = new ObservableCollection<Place>();
             IsBusy = true;
 
-            // Thresholds are inclusive. Confirmed count is compared with AppSettings.Invited, and
-            // interested count with AppSettings.Going. For example, Invited = 5 keeps a place with
-            // 5 confirmed.
+            // Thresholds are inclusive. Confirmed count is compared with AppSettings.Going, and
+            // interested count with AppSettings.Invited, as the popup's sliders and the sort
+            // name them. For example, Invited = 5 keeps a place with 5 interested.
             filter = new ObservableCollection<Place>(PlacesOriginal.Where(i =>
-                i.ConfirmedInvitationNumber >= AppSettings.Invited && i.InterestedInvitationNumber >= AppSettings.Going));
+                i.ConfirmedInvitationNumber >= AppSettings.Going && i.InterestedInvitationNumber >= AppSettings.Invited));
             this.Places = new ObservableCollection<Place>();
             this.Places = filter;
             // Publishes the filtered list and sets IsDirty, so readers of AppSettings.Places see
             // the filtered result.
             AppSettings.Places = Places.ToList();
-            CountPlaces = "Total: " + this.Places.Count + " events";
+            CountPlaces = "Total: " + this.Places.Count + " eventos";
             IsBusy = false;
             AppSettings.IsDirty = true;
         }
