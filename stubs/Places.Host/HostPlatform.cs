@@ -52,6 +52,7 @@ namespace Places.Host
             _initialized = true;
             Device.PlatformServices = new HostPlatformServices();
             Device.SetIdiom(TargetIdiom.Phone);
+            Device.Info = new HostDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, HostSystemResources>();
             DependencyService.Register<IInfoService, HostInfoService>();
             DependencyService.Register<ISQLite, HostSQLite>();
@@ -94,7 +95,12 @@ namespace Places.Host
                     Show(app.MainPage, null);
                 }
             };
-            app.ModalPushed += (sender, e) => Show(e.Modal, null);
+            app.ModalPushed += (sender, e) =>
+            {
+                var stack = app.MainPage.Navigation.ModalStack.ToList();
+                var index = stack.IndexOf(e.Modal);
+                Show(e.Modal, index > 0 ? stack[index - 1] : app.MainPage);
+            };
             app.ModalPopped += (sender, e) => Hide(e.Modal, CurrentPage(skipPopups: false));
             Show(app.MainPage, null);
             app.SendStart();
@@ -339,6 +345,23 @@ namespace Places.Host
         {
             return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
+    }
+
+    /// <summary>
+    /// A 360 x 640 phone screen at 3 pixels a unit, held upright.
+    /// </summary>
+    class HostDeviceInfo : DeviceInfo
+    {
+        public HostDeviceInfo()
+        {
+            CurrentOrientation = DeviceOrientation.Portrait;
+        }
+
+        public override Size PixelScreenSize => new Size(HostPlatform.ScreenWidth * ScalingFactor, HostPlatform.ScreenHeight * ScalingFactor);
+
+        public override Size ScaledScreenSize => new Size(HostPlatform.ScreenWidth, HostPlatform.ScreenHeight);
+
+        public override double ScalingFactor => 3;
     }
 
     class HostSystemResources : ISystemResourcesProvider
