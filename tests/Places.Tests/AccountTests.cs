@@ -142,6 +142,8 @@ namespace Places.Tests
             Assert.Equal(new[] { "Usuario", "Mapa de zonas", "Cerrar sesión" }, items.Select(i => i.Title));
             Assert.Contains(more.Descendants().OfType<Label>(), l => l.Text == "Version: 1.0.0");
 
+            // The tab loads the account as it appears; the user page shows what it loaded.
+            await AppFixture.WaitFor(() => AppSettings.UserRegister != null);
             menu.SelectedItem = items[0];
             var info = (UserInfo)main.Navigation.ModalStack.Last();
             var fields = info.Descendants().OfType<ExtendedEntryGray>().ToList();

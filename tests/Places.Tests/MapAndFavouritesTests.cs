@@ -59,7 +59,7 @@ namespace Places.Tests
             var events = AppFixture.ShowTab<PlacesSearch>(main);
             AppFixture.Tap(events, v => v is Image i && (i.Source as FileImageSource)?.File == "ic_filter");
             var popup = (FilterPopupPage)PopupNavigation.Instance.PopupStack.Last();
-            popup.FindByName<Slider>("sliderInvited").Value = 100;
+            popup.FindByName<Slider>("sliderGoing").Value = 100;
             AppFixture.Click(popup, "Filtrar");
 
             AppFixture.ShowTab<MapView>(main);
