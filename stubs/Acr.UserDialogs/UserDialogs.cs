@@ -1,7 +1,6 @@
 // Stand-in for the Acr.UserDialogs package (not served here): action sheets shown through the current page's DisplayActionSheet.
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Acr.UserDialogs
@@ -17,48 +16,23 @@ namespace Acr.UserDialogs
 
     public static class UserDialogs
     {
-        static IUserDialogs _instance = new PageUserDialogs();
-
-        public static IUserDialogs Instance
-        {
-            get { return _instance; }
-            set { _instance = value ?? throw new ArgumentNullException(nameof(value)); }
-        }
+        public static IUserDialogs Instance { get; } = new PageUserDialogs();
     }
 
     sealed class PageUserDialogs : IUserDialogs
     {
         public IDisposable ActionSheet(ActionSheetConfig config)
         {
-            if (config == null)
-            {
-                throw new ArgumentNullException(nameof(config));
-            }
             var sheet = new ShownSheet();
-            if (Device.IsInvokeRequired)
-            {
-                Device.BeginInvokeOnMainThread(() => Show(config, sheet, CurrentPage()));
-            }
-            else
-            {
-                Show(config, sheet, CurrentPage());
-            }
+            Device.BeginInvokeOnMainThread(() => Show(config, sheet));
             return sheet;
         }
 
-        static async void Show(ActionSheetConfig config, ShownSheet sheet, Page page)
+        static async void Show(ActionSheetConfig config, ShownSheet sheet)
         {
-            if (sheet.IsDisposed)
-            {
-                return;
-            }
             var options = config.Options.ToList();
-            var answer = await page.DisplayActionSheet(
-                config.Title,
-                config.Cancel?.Text,
-                null,
-                options.Select(o => o.Text).ToArray());
-            if (!sheet.Answer(answer))
+            var answer = await CurrentPage().DisplayActionSheet(config.Title, config.Cancel?.Text, null, options.Select(o => o.Text).ToArray());
+            if (sheet.IsDisposed)
             {
                 return;
             }
@@ -75,66 +49,26 @@ namespace Acr.UserDialogs
         }
 
         /// <summary>
-        /// The page on screen: the top modal page if any, else MainPage; a tabbed or navigation
-        /// page gives the page it currently shows.
+        /// The page on screen: the top modal page if any, else MainPage, or the tab it shows.
         /// </summary>
         static Page CurrentPage()
         {
-            var main = Application.Current?.MainPage
-                ?? throw new InvalidOperationException("There is no page to show the action sheet on.");
-            var modals = main.Navigation.ModalStack;
-            var page = modals.Count > 0 ? modals[modals.Count - 1] : main;
-            while (true)
-            {
-                if (page is TabbedPage tabbed && tabbed.CurrentPage != null)
-                {
-                    page = tabbed.CurrentPage;
-                }
-                else if (page is NavigationPage navigation && navigation.CurrentPage != null)
-                {
-                    page = navigation.CurrentPage;
-                }
-                else
-                {
-                    return page;
-                }
-            }
+            var main = Application.Current.MainPage;
+            var page = main.Navigation.ModalStack.LastOrDefault() ?? main;
+            return (page as TabbedPage)?.CurrentPage ?? page;
         }
     }
 
     /// <summary>
-    /// One sheet on screen; holds its answer once given.
+    /// One sheet on screen; disposing it dismisses it.
     /// </summary>
     sealed class ShownSheet : IDisposable
     {
-        readonly object _gate = new object();
-
         public bool IsDisposed { get; private set; }
-
-        public bool IsAnswered { get; private set; }
-
-        public string AnswerText { get; private set; }
-
-        public bool Answer(string text)
-        {
-            lock (_gate)
-            {
-                if (IsDisposed || IsAnswered)
-                {
-                    return false;
-                }
-                IsAnswered = true;
-                AnswerText = text;
-                return true;
-            }
-        }
 
         public void Dispose()
         {
-            lock (_gate)
-            {
-                IsDisposed = true;
-            }
+            IsDisposed = true;
         }
     }
 }

@@ -12,8 +12,7 @@ namespace FFImageLoading.Forms
             BindableProperty.Create(nameof(CacheType), typeof(CacheType?), typeof(CachedImage), null);
 
         public static readonly BindableProperty CacheDurationProperty =
-            BindableProperty.Create(nameof(CacheDuration), typeof(TimeSpan?), typeof(CachedImage), null,
-                validateValue: (bindable, value) => value == null || (TimeSpan)value >= TimeSpan.Zero);
+            BindableProperty.Create(nameof(CacheDuration), typeof(TimeSpan?), typeof(CachedImage), null);
 
         public static readonly BindableProperty DownsampleToViewSizeProperty =
             BindableProperty.Create(nameof(DownsampleToViewSize), typeof(bool), typeof(CachedImage), false);

@@ -16,8 +16,6 @@ namespace Microcharts
 
         public string Label { get; set; }
 
-        public string ValueLabel { get; set; }
-
         public SKColor Color { get; set; } = SKColors.Black;
     }
 
@@ -33,16 +31,6 @@ namespace Microcharts
             get { return _entries; }
             set { _entries = value?.ToArray() ?? new Entry[0]; }
         }
-
-        /// <summary>
-        /// The lowest entry value, or 0 with no entries.
-        /// </summary>
-        public float MinValue => _entries.Count == 0 ? 0f : _entries.Min(e => e.Value);
-
-        /// <summary>
-        /// The highest entry value, or 0 with no entries.
-        /// </summary>
-        public float MaxValue => _entries.Count == 0 ? 0f : _entries.Max(e => e.Value);
     }
 
     public class LineChart : Chart

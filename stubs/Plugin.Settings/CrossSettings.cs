@@ -1,7 +1,6 @@
 // Stand-in for the Xam.Plugins.Settings package's Plugin.Settings assembly (not served here): CrossSettings.Current keeps values in a JSON file.
 using System;
 using System.IO;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Settings.Abstractions;
@@ -10,16 +9,13 @@ namespace Plugin.Settings
 {
     public static class CrossSettings
     {
-        static readonly Lazy<ISettings> _current = new Lazy<ISettings>(() => new JsonFileSettings());
-
-        public static ISettings Current => _current.Value;
+        public static ISettings Current { get; } = new JsonFileSettings();
     }
 
     /// <summary>
     /// Settings in a JSON object file, read on every get and written on every change, so each
     /// process using the same file sees the same values. The file is PLACES_SETTINGS, or else
-    /// Places/settings.json under the user's application data folder; another fileName is
-    /// fileName.json beside it.
+    /// Places/settings.json under the user's application data folder.
     /// </summary>
     sealed class JsonFileSettings : ISettings
     {
@@ -27,125 +23,68 @@ namespace Plugin.Settings
 
         public string GetValueOrDefault(string key, string defaultValue, string fileName = null)
         {
-            var token = Read(key, fileName);
-            return token == null || token.Type == JTokenType.Null ? defaultValue : token.ToObject<string>();
+            return Read(key)?.ToObject<string>() ?? defaultValue;
         }
 
         public bool GetValueOrDefault(string key, bool defaultValue, string fileName = null)
         {
-            var token = Read(key, fileName);
-            if (token == null || token.Type == JTokenType.Null)
-            {
-                return defaultValue;
-            }
-            if (token.Type == JTokenType.Boolean)
-            {
-                return token.Value<bool>();
-            }
-            return bool.TryParse(token.ToString(), out var parsed) ? parsed : defaultValue;
+            return Read(key)?.ToObject<bool?>() ?? defaultValue;
         }
 
         public bool AddOrUpdateValue(string key, string value, string fileName = null)
         {
-            return Write(key, value == null ? JValue.CreateNull() : new JValue(value), fileName);
+            return Write(key, values => values[key] = value);
         }
 
         public bool AddOrUpdateValue(string key, bool value, string fileName = null)
         {
-            return Write(key, new JValue(value), fileName);
+            return Write(key, values => values[key] = value);
         }
 
         public void Remove(string key, string fileName = null)
         {
-            CheckKey(key);
-            lock (Gate)
-            {
-                var path = PathFor(fileName);
-                var values = Load(path);
-                if (values.Remove(key))
-                {
-                    Save(path, values);
-                }
-            }
+            Write(key, values => values.Remove(key));
         }
 
-        static JToken Read(string key, string fileName)
+        static JToken Read(string key)
         {
-            CheckKey(key);
             lock (Gate)
             {
-                return Load(PathFor(fileName))[key];
+                return Load()[key];
             }
         }
 
         /// <summary>
-        /// Stores the value; returns whether it changed.
+        /// Applies the change to the stored values and saves them; returns whether they changed.
         /// </summary>
-        static bool Write(string key, JValue value, string fileName)
+        static bool Write(string key, Action<JObject> change)
         {
-            CheckKey(key);
             lock (Gate)
             {
-                var path = PathFor(fileName);
-                var values = Load(path);
-                if (JToken.DeepEquals(values[key], value))
+                var values = Load();
+                var before = values.DeepClone();
+                change(values);
+                if (JToken.DeepEquals(before, values))
                 {
                     return false;
                 }
-                values[key] = value;
-                Save(path, values);
+                Directory.CreateDirectory(Path.GetDirectoryName(FilePath()));
+                File.WriteAllText(FilePath(), values.ToString(Formatting.Indented));
                 return true;
             }
         }
 
-        static void CheckKey(string key)
-        {
-            if (string.IsNullOrEmpty(key))
-            {
-                throw new ArgumentException("A settings key is required.", nameof(key));
-            }
-        }
-
-        static string PathFor(string fileName)
+        static string FilePath()
         {
             var settingsPath = Environment.GetEnvironmentVariable("PLACES_SETTINGS");
-            if (string.IsNullOrWhiteSpace(settingsPath))
-            {
-                var appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                settingsPath = Path.Combine(appData, "Places", "settings.json");
-            }
-            settingsPath = Path.GetFullPath(settingsPath);
-            if (string.IsNullOrEmpty(fileName))
-            {
-                return settingsPath;
-            }
-            return Path.Combine(Path.GetDirectoryName(settingsPath), fileName + ".json");
+            return Path.GetFullPath(string.IsNullOrEmpty(settingsPath)
+                ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Places", "settings.json")
+                : settingsPath);
         }
 
-        static JObject Load(string path)
+        static JObject Load()
         {
-            if (!File.Exists(path))
-            {
-                return new JObject();
-            }
-            var text = File.ReadAllText(path, Encoding.UTF8);
-            return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
-        }
-
-        static void Save(string path, JObject values)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            // Written beside and then moved over, so a reader never sees half a file.
-            var temporary = path + "." + Guid.NewGuid().ToString("N") + ".tmp";
-            File.WriteAllText(temporary, values.ToString(Formatting.Indented), new UTF8Encoding(false));
-            if (File.Exists(path))
-            {
-                File.Replace(temporary, path, null);
-            }
-            else
-            {
-                File.Move(temporary, path);
-            }
+            return File.Exists(FilePath()) ? JObject.Parse(File.ReadAllText(FilePath())) : new JObject();
         }
     }
 }

@@ -36,8 +36,6 @@ namespace Rg.Plugins.Popup.Services
         Task PushAsync(PopupPage page, bool animate = true);
 
         Task PopAsync(bool animate = true);
-
-        Task<bool> RemovePageAsync(PopupPage page, bool animate = true);
     }
 
     public static class PopupNavigation
@@ -99,23 +97,6 @@ namespace Rg.Plugins.Popup.Services
             }
             Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
             return Task.CompletedTask;
-        }
-
-        public Task<bool> RemovePageAsync(PopupPage page, bool animate = true)
-        {
-            if (page == null)
-            {
-                throw new ArgumentNullException(nameof(page));
-            }
-            lock (_gate)
-            {
-                if (!_stack.Remove(page))
-                {
-                    return Task.FromResult(false);
-                }
-            }
-            Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
-            return Task.FromResult(true);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Rg.Plugins.Popup package (not served here): a page shown above the others on the popup stack.
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 
 namespace Rg.Plugins.Popup.Pages
@@ -31,19 +30,6 @@ namespace Rg.Plugins.Popup.Pages
         protected virtual Task OnAppearingAnimationEnd()
         {
             return Task.CompletedTask;
-        }
-
-        /// <summary>
-        /// What a tap outside the popup does: when CloseWhenBackgroundIsClicked is set and the page
-        /// is on the stack, it is removed. Returns whether the page was removed.
-        /// </summary>
-        public async Task<bool> SendBackgroundClick()
-        {
-            if (!CloseWhenBackgroundIsClicked)
-            {
-                return false;
-            }
-            return await PopupNavigation.Instance.RemovePageAsync(this);
         }
 
         internal Task SendAppearingAnimationEnd()

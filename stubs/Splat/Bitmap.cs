@@ -18,16 +18,7 @@ namespace Splat
 
     public static class BitmapLoader
     {
-        static IBitmapLoader _current = new ResourceBitmapLoader();
-
-        /// <summary>
-        /// The loader in use; a platform may set its own. Setting null is refused.
-        /// </summary>
-        public static IBitmapLoader Current
-        {
-            get { return _current; }
-            set { _current = value ?? throw new ArgumentNullException(nameof(value)); }
-        }
+        public static IBitmapLoader Current { get; } = new ResourceBitmapLoader();
     }
 
     /// <summary>
@@ -54,11 +45,6 @@ namespace Splat
         {
             IsDisposed = true;
         }
-
-        public override string ToString()
-        {
-            return Source;
-        }
     }
 
     /// <summary>
@@ -69,17 +55,9 @@ namespace Splat
     {
         public Task<IBitmap> LoadFromResource(string source, float? desiredWidth, float? desiredHeight)
         {
-            if (source == null)
-            {
-                throw new ArgumentNullException(nameof(source));
-            }
-            if (source.Trim().Length == 0)
+            if (string.IsNullOrWhiteSpace(source))
             {
                 throw new ArgumentException("A resource name is required.", nameof(source));
-            }
-            if (desiredWidth < 0 || desiredHeight < 0)
-            {
-                throw new ArgumentOutOfRangeException(desiredWidth < 0 ? nameof(desiredWidth) : nameof(desiredHeight));
             }
             IBitmap bitmap = new ResourceBitmap(source.Trim(), desiredWidth ?? 0f, desiredHeight ?? 0f);
             return Task.FromResult(bitmap);

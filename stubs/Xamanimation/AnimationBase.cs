@@ -9,15 +9,6 @@ namespace Xamanimation
     public enum EasingType
     {
         Linear,
-        SinIn,
-        SinOut,
-        SinInOut,
-        CubicIn,
-        CubicOut,
-        CubicInOut,
-        BounceIn,
-        BounceOut,
-        SpringIn,
         SpringOut
     }
 
@@ -27,8 +18,7 @@ namespace Xamanimation
             BindableProperty.Create(nameof(Target), typeof(VisualElement), typeof(AnimationBase), null);
 
         public static readonly BindableProperty DurationProperty =
-            BindableProperty.Create(nameof(Duration), typeof(string), typeof(AnimationBase), "1000",
-                validateValue: (bindable, value) => TryParseDuration((string)value, out _));
+            BindableProperty.Create(nameof(Duration), typeof(string), typeof(AnimationBase), "1000");
 
         public static readonly BindableProperty EasingProperty =
             BindableProperty.Create(nameof(Easing), typeof(EasingType), typeof(AnimationBase), EasingType.Linear);
@@ -70,42 +60,12 @@ namespace Xamanimation
 
         protected uint GetDuration()
         {
-            TryParseDuration(Duration, out var milliseconds);
-            return milliseconds;
+            return uint.Parse(Duration, CultureInfo.InvariantCulture);
         }
 
         protected Easing GetEasing()
         {
-            switch (Easing)
-            {
-                case EasingType.SinIn:
-                    return Xamarin.Forms.Easing.SinIn;
-                case EasingType.SinOut:
-                    return Xamarin.Forms.Easing.SinOut;
-                case EasingType.SinInOut:
-                    return Xamarin.Forms.Easing.SinInOut;
-                case EasingType.CubicIn:
-                    return Xamarin.Forms.Easing.CubicIn;
-                case EasingType.CubicOut:
-                    return Xamarin.Forms.Easing.CubicOut;
-                case EasingType.CubicInOut:
-                    return Xamarin.Forms.Easing.CubicInOut;
-                case EasingType.BounceIn:
-                    return Xamarin.Forms.Easing.BounceIn;
-                case EasingType.BounceOut:
-                    return Xamarin.Forms.Easing.BounceOut;
-                case EasingType.SpringIn:
-                    return Xamarin.Forms.Easing.SpringIn;
-                case EasingType.SpringOut:
-                    return Xamarin.Forms.Easing.SpringOut;
-                default:
-                    return Xamarin.Forms.Easing.Linear;
-            }
-        }
-
-        static bool TryParseDuration(string text, out uint milliseconds)
-        {
-            return uint.TryParse(text?.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out milliseconds);
+            return Easing == EasingType.SpringOut ? Xamarin.Forms.Easing.SpringOut : Xamarin.Forms.Easing.Linear;
         }
     }
 }

@@ -9,8 +9,6 @@ namespace Xamarin.Essentials
     {
         public string Title { get; set; }
 
-        public string Subject { get; set; }
-
         public string Text { get; set; }
 
         public string Uri { get; set; }
@@ -24,23 +22,12 @@ namespace Xamarin.Essentials
         public static event EventHandler<ShareTextRequest> Requested;
 
         /// <summary>
-        /// Prints one line: "Share: " then the title, subject, text and uri that are set, joined by " | ".
+        /// Prints one line: "Share: " then the title, text and uri that are set, joined by " | ".
         /// </summary>
         public static Task RequestAsync(ShareTextRequest request)
         {
-            if (request == null)
-            {
-                throw new ArgumentNullException(nameof(request));
-            }
-            if (string.IsNullOrEmpty(request.Text) && string.IsNullOrEmpty(request.Uri))
-            {
-                throw new ArgumentException("A share needs a text or a uri.", nameof(request));
-            }
-            var parts = new[] { request.Title, request.Subject, request.Text, request.Uri }
-                .Where(p => !string.IsNullOrEmpty(p))
-                .Select(p => p.Replace("\r", " ").Replace("\n", " "));
-            Console.Out.WriteLine("Share: " + string.Join(" | ", parts));
-            Console.Out.Flush();
+            var parts = new[] { request.Title, request.Text, request.Uri }.Where(p => !string.IsNullOrEmpty(p));
+            Console.WriteLine("Share: " + string.Join(" | ", parts));
             Requested?.Invoke(null, request);
             return Task.CompletedTask;
         }

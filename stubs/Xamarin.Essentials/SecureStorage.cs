@@ -1,7 +1,6 @@
 // Stand-in for Xamarin.Essentials' SecureStorage (the real one throws off the phone): values kept in secure.json beside the Places settings file.
 using System;
 using System.IO;
-using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -19,26 +18,18 @@ namespace Xamarin.Essentials
 
         public static Task<string> GetAsync(string key)
         {
-            CheckKey(key);
             lock (Gate)
             {
-                var token = Load()[key];
-                var value = token == null || token.Type == JTokenType.Null ? null : token.ToObject<string>();
-                return Task.FromResult(value);
+                return Task.FromResult(Load()[key]?.ToObject<string>());
             }
         }
 
         public static Task SetAsync(string key, string value)
         {
-            CheckKey(key);
-            if (value == null)
-            {
-                throw new ArgumentNullException(nameof(value));
-            }
             lock (Gate)
             {
                 var values = Load();
-                values[key] = value;
+                values[key] = value ?? throw new ArgumentNullException(nameof(value));
                 Save(values);
             }
             return Task.CompletedTask;
@@ -49,7 +40,6 @@ namespace Xamarin.Essentials
         /// </summary>
         public static bool Remove(string key)
         {
-            CheckKey(key);
             lock (Gate)
             {
                 var values = Load();
@@ -62,56 +52,25 @@ namespace Xamarin.Essentials
             }
         }
 
-        static void CheckKey(string key)
-        {
-            if (string.IsNullOrWhiteSpace(key))
-            {
-                throw new ArgumentNullException(nameof(key));
-            }
-        }
-
         static string FilePath()
         {
             // Same rule as the Plugin.Settings stand-in, so both files share one folder.
             var settingsPath = Environment.GetEnvironmentVariable("PLACES_SETTINGS");
-            string folder;
-            if (string.IsNullOrWhiteSpace(settingsPath))
-            {
-                var appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                folder = Path.Combine(appData, "Places");
-            }
-            else
-            {
-                folder = Path.GetDirectoryName(Path.GetFullPath(settingsPath));
-            }
+            var folder = string.IsNullOrEmpty(settingsPath)
+                ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Places")
+                : Path.GetDirectoryName(Path.GetFullPath(settingsPath));
             return Path.Combine(folder, "secure.json");
         }
 
         static JObject Load()
         {
-            var path = FilePath();
-            if (!File.Exists(path))
-            {
-                return new JObject();
-            }
-            var text = File.ReadAllText(path, Encoding.UTF8);
-            return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
+            return File.Exists(FilePath()) ? JObject.Parse(File.ReadAllText(FilePath())) : new JObject();
         }
 
         static void Save(JObject values)
         {
-            var path = FilePath();
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            var temporary = path + "." + Guid.NewGuid().ToString("N") + ".tmp";
-            File.WriteAllText(temporary, values.ToString(Formatting.Indented), new UTF8Encoding(false));
-            if (File.Exists(path))
-            {
-                File.Replace(temporary, path, null);
-            }
-            else
-            {
-                File.Move(temporary, path);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(FilePath()));
+            File.WriteAllText(FilePath(), values.ToString(Formatting.Indented));
         }
     }
 }

@@ -51,10 +51,5 @@ namespace Xamarin.Forms.Maps
                 return (hash * 397) ^ LongitudeDegrees.GetHashCode();
             }
         }
-
-        public override string ToString()
-        {
-            return FormattableString.Invariant($"{Center} {LatitudeDegrees}x{LongitudeDegrees}");
-        }
     }
 }

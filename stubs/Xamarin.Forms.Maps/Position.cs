@@ -42,10 +42,5 @@ namespace Xamarin.Forms.Maps
         {
             return !left.Equals(right);
         }
-
-        public override string ToString()
-        {
-            return FormattableString.Invariant($"({Latitude}, {Longitude})");
-        }
     }
 }
