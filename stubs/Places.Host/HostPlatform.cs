@@ -41,8 +41,6 @@ namespace Places.Host
         /// </summary>
         public static List<string> Log { get; } = new List<string>();
 
-        public static event Action<string> Printed;
-
         public static void Init()
         {
             if (_initialized)
@@ -182,7 +180,6 @@ namespace Places.Host
                 Log.Add(line);
             }
             Console.WriteLine(line);
-            Printed?.Invoke(line);
         }
     }
 
