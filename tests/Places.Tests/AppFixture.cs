@@ -82,11 +82,16 @@ namespace Places.Tests
         }
 
         /// <summary>
-        /// Signs in through LoginView as a user does and waits for MainPage.
+        /// Signs in through LoginView as a user does (against another API when url is given) and
+        /// waits for MainPage.
         /// </summary>
-        public async Task<MainPage> SignInAsync()
+        public async Task<MainPage> SignInAsync(string url = null)
         {
             Reset();
+            if (url != null)
+            {
+                App.Settings.URL = url;
+            }
             var login = App.MainPage;
             login.FindByName<Entry>("UsernameEntry").Text = UserName;
             login.FindByName<Entry>("PasswordEntry").Text = Password;

@@ -77,17 +77,10 @@ namespace Places.Tests
                 // Within ~31 minutes of midnight the event would not end today: not in the map's list.
                 return;
             }
-            var url = _app.StartApi(TestData.Build(end));
-            _app.Reset();
-            App.Settings.URL = url;
-            var login = _app.App.MainPage;
-            login.FindByName<Entry>("UsernameEntry").Text = AppFixture.UserName;
-            login.FindByName<Entry>("PasswordEntry").Text = AppFixture.Password;
-            AppFixture.Click(login, "INICIAR SESION");
-            await AppFixture.WaitFor(() => _app.App.MainPage is MainPage);
+            var main = await _app.SignInAsync(_app.StartApi(TestData.Build(end)));
             var mark = AppFixture.LogCount;
 
-            var map = await OpenMapAsync((MainPage)_app.App.MainPage);
+            var map = await OpenMapAsync(main);
             AppFixture.Tap(Row(map, "p4"), v => v is ToggleButton);
 
             await AppFixture.WaitFor(() => AppFixture.PrintedSince(mark).Contains("alert: Favorito | Quedan 30 minutos para que finalice Cierre Feria Navideña"), 30000);

@@ -35,22 +35,7 @@ namespace Places.Tests
         /// </summary>
         async Task<MapZonesView> OpenZonesAsync(string url = null)
         {
-            MainPage main;
-            if (url == null)
-            {
-                main = await _app.SignInAsync();
-            }
-            else
-            {
-                _app.Reset();
-                App.Settings.URL = url;
-                var login = _app.App.MainPage;
-                login.FindByName<Xamarin.Forms.Entry>("UsernameEntry").Text = AppFixture.UserName;
-                login.FindByName<Xamarin.Forms.Entry>("PasswordEntry").Text = AppFixture.Password;
-                AppFixture.Click(login, "INICIAR SESION");
-                await AppFixture.WaitFor(() => _app.App.MainPage is MainPage);
-                main = (MainPage)_app.App.MainPage;
-            }
+            var main = await _app.SignInAsync(url);
             var more = AppFixture.ShowTab<MoreView>(main);
             var menu = more.FindByName<MenuListView>("menu");
             menu.SelectedItem = ((Places.Menu.MenuListData)menu.ItemsSource).Single(i => i.Title == "Mapa de zonas");
