@@ -7,18 +7,15 @@ namespace Acr.UserDialogs
 {
     public class ActionSheetOption
     {
-        public ActionSheetOption(string text, Action action = null, IBitmap icon = null)
+        public ActionSheetOption(string text, Action action = null)
         {
             Text = text;
             Action = action;
-            ItemIcon = icon;
         }
 
         public string Text { get; set; }
 
         public Action Action { get; set; }
-
-        public IBitmap ItemIcon { get; set; }
     }
 
     public class ActionSheetConfig
@@ -43,11 +40,7 @@ namespace Acr.UserDialogs
 
         public ActionSheetConfig Add(string text, Action action = null, IBitmap icon = null)
         {
-            if (string.IsNullOrEmpty(text))
-            {
-                throw new ArgumentException("An option needs a text.", nameof(text));
-            }
-            Options.Add(new ActionSheetOption(text, action, icon));
+            Options.Add(new ActionSheetOption(text, action));
             return this;
         }
     }

@@ -1,5 +1,4 @@
 // Stand-in for the Acr.UserDialogs package (not served here): action sheets shown through the current page's DisplayActionSheet.
-using System;
 using System.Linq;
 using Xamarin.Forms;
 
@@ -8,10 +7,9 @@ namespace Acr.UserDialogs
     public interface IUserDialogs
     {
         /// <summary>
-        /// Shows the sheet and runs the chosen option's action (or the cancel's). Disposing the
-        /// result before an answer comes dismisses the sheet: no action runs then.
+        /// Shows the sheet and runs the chosen option's action (or the cancel's).
         /// </summary>
-        IDisposable ActionSheet(ActionSheetConfig config);
+        void ActionSheet(ActionSheetConfig config);
     }
 
     public static class UserDialogs
@@ -21,21 +19,15 @@ namespace Acr.UserDialogs
 
     sealed class PageUserDialogs : IUserDialogs
     {
-        public IDisposable ActionSheet(ActionSheetConfig config)
+        public void ActionSheet(ActionSheetConfig config)
         {
-            var sheet = new ShownSheet();
-            Device.BeginInvokeOnMainThread(() => Show(config, sheet));
-            return sheet;
+            Device.BeginInvokeOnMainThread(() => Show(config));
         }
 
-        static async void Show(ActionSheetConfig config, ShownSheet sheet)
+        static async void Show(ActionSheetConfig config)
         {
             var options = config.Options.ToList();
             var answer = await CurrentPage().DisplayActionSheet(config.Title, config.Cancel?.Text, null, options.Select(o => o.Text).ToArray());
-            if (sheet.IsDisposed)
-            {
-                return;
-            }
             var chosen = options.FirstOrDefault(o => o.Text == answer);
             if (chosen != null)
             {
@@ -56,19 +48,6 @@ namespace Acr.UserDialogs
             var main = Application.Current.MainPage;
             var page = main.Navigation.ModalStack.LastOrDefault() ?? main;
             return (page as TabbedPage)?.CurrentPage ?? page;
-        }
-    }
-
-    /// <summary>
-    /// One sheet on screen; disposing it dismisses it.
-    /// </summary>
-    sealed class ShownSheet : IDisposable
-    {
-        public bool IsDisposed { get; private set; }
-
-        public void Dispose()
-        {
-            IsDisposed = true;
         }
     }
 }

@@ -27,8 +27,7 @@ namespace FFImageLoading.Forms
         }
 
         /// <summary>
-        /// How long a disk copy stays valid. In XAML a bare number is days ("30"); a time span
-        /// text ("1.12:00:00") is read as such.
+        /// How long a disk copy stays valid. In XAML it is a number of days ("30").
         /// </summary>
         [TypeConverter(typeof(CacheDurationConverter))]
         public TimeSpan? CacheDuration
@@ -51,20 +50,7 @@ namespace FFImageLoading.Forms
     {
         public override object ConvertFromInvariantString(string value)
         {
-            if (string.IsNullOrWhiteSpace(value))
-            {
-                return null;
-            }
-            var text = value.Trim();
-            if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var days))
-            {
-                return TimeSpan.FromDays(days);
-            }
-            if (TimeSpan.TryParse(text, CultureInfo.InvariantCulture, out var span))
-            {
-                return span;
-            }
-            throw new InvalidOperationException($"Cannot convert \"{value}\" into a cache duration.");
+            return TimeSpan.FromDays(double.Parse(value, CultureInfo.InvariantCulture));
         }
     }
 }

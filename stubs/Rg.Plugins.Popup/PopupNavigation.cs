@@ -8,15 +8,12 @@ namespace Rg.Plugins.Popup.Services
 {
     public class PopupNavigationEventArgs : EventArgs
     {
-        public PopupNavigationEventArgs(PopupPage page, bool isAnimated)
+        public PopupNavigationEventArgs(PopupPage page)
         {
             Page = page;
-            IsAnimated = isAnimated;
         }
 
         public PopupPage Page { get; }
-
-        public bool IsAnimated { get; }
     }
 
     public interface IPopupNavigation
@@ -67,19 +64,11 @@ namespace Rg.Plugins.Popup.Services
 
         public async Task PushAsync(PopupPage page, bool animate = true)
         {
-            if (page == null)
-            {
-                throw new ArgumentNullException(nameof(page));
-            }
             lock (_gate)
             {
-                if (_stack.Contains(page))
-                {
-                    throw new InvalidOperationException("The page is already on the popup stack.");
-                }
                 _stack.Add(page);
             }
-            Pushed?.Invoke(this, new PopupNavigationEventArgs(page, animate));
+            Pushed?.Invoke(this, new PopupNavigationEventArgs(page));
             await page.SendAppearingAnimationEnd();
         }
 
@@ -88,14 +77,10 @@ namespace Rg.Plugins.Popup.Services
             PopupPage page;
             lock (_gate)
             {
-                if (_stack.Count == 0)
-                {
-                    throw new InvalidOperationException("There is no page on the popup stack.");
-                }
                 page = _stack[_stack.Count - 1];
                 _stack.RemoveAt(_stack.Count - 1);
             }
-            Popped?.Invoke(this, new PopupNavigationEventArgs(page, animate));
+            Popped?.Invoke(this, new PopupNavigationEventArgs(page));
             return Task.CompletedTask;
         }
     }

@@ -6,9 +6,6 @@ namespace Splat
 {
     public interface IBitmap : IDisposable
     {
-        float Width { get; }
-
-        float Height { get; }
     }
 
     public interface IBitmapLoader
@@ -22,44 +19,23 @@ namespace Splat
     }
 
     /// <summary>
-    /// A bitmap named by a platform resource (a drawable on the phone); it knows its name and size.
+    /// A bitmap named by a platform resource (a drawable on the phone); nothing here draws it.
     /// </summary>
     public sealed class ResourceBitmap : IBitmap
     {
-        public ResourceBitmap(string source, float width, float height)
-        {
-            Source = source;
-            Width = width;
-            Height = height;
-        }
-
-        public string Source { get; }
-
-        public float Width { get; }
-
-        public float Height { get; }
-
-        public bool IsDisposed { get; private set; }
-
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 
     /// <summary>
-    /// Loads a bitmap by resource name; with no desired size the size is left at zero for the
-    /// platform to fill when it draws.
+    /// Loads a bitmap by resource name.
     /// </summary>
     public sealed class ResourceBitmapLoader : IBitmapLoader
     {
         public Task<IBitmap> LoadFromResource(string source, float? desiredWidth, float? desiredHeight)
         {
-            if (string.IsNullOrWhiteSpace(source))
-            {
-                throw new ArgumentException("A resource name is required.", nameof(source));
-            }
-            IBitmap bitmap = new ResourceBitmap(source.Trim(), desiredWidth ?? 0f, desiredHeight ?? 0f);
+            IBitmap bitmap = new ResourceBitmap();
             return Task.FromResult(bitmap);
         }
     }

@@ -1,5 +1,4 @@
 // Stand-in for the Xamanimation package (not served here): an animation on a target element, run with Xamarin.Forms' own animations.
-using System;
 using System.Globalization;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -49,10 +48,6 @@ namespace Xamanimation
         /// </summary>
         public Task Begin()
         {
-            if (Target == null)
-            {
-                throw new InvalidOperationException($"{GetType().Name} has no Target to animate.");
-            }
             return BeginAnimation();
         }
 

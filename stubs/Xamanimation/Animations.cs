@@ -24,17 +24,8 @@ namespace Xamanimation
 
     public class TranslateToAnimation : AnimationBase
     {
-        public static readonly BindableProperty TranslateXProperty =
-            BindableProperty.Create(nameof(TranslateX), typeof(double), typeof(TranslateToAnimation), 0.0);
-
         public static readonly BindableProperty TranslateYProperty =
             BindableProperty.Create(nameof(TranslateY), typeof(double), typeof(TranslateToAnimation), 0.0);
-
-        public double TranslateX
-        {
-            get { return (double)GetValue(TranslateXProperty); }
-            set { SetValue(TranslateXProperty, value); }
-        }
 
         public double TranslateY
         {
@@ -44,7 +35,7 @@ namespace Xamanimation
 
         protected override Task BeginAnimation()
         {
-            return Target.TranslateTo(TranslateX, TranslateY, GetDuration(), GetEasing());
+            return Target.TranslateTo(0, TranslateY, GetDuration(), GetEasing());
         }
     }
 
@@ -81,14 +72,6 @@ namespace Xamanimation
 
         protected override async void Invoke(VisualElement sender)
         {
-            if (Animation == null)
-            {
-                return;
-            }
-            if (Animation.Target == null)
-            {
-                Animation.Target = sender;
-            }
             await Animation.Begin();
         }
     }

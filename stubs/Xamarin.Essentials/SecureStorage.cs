@@ -29,7 +29,7 @@ namespace Xamarin.Essentials
             lock (Gate)
             {
                 var values = Load();
-                values[key] = value ?? throw new ArgumentNullException(nameof(value));
+                values[key] = value;
                 Save(values);
             }
             return Task.CompletedTask;

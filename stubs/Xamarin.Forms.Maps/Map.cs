@@ -1,5 +1,4 @@
 // Stand-in for the Xamarin.Forms.Maps package (not served here): the map view; MoveToRegion sets VisibleRegion, which the phone's renderer does there.
-using System;
 using Xamarin.Forms;
 
 namespace Xamarin.Forms.Maps
@@ -47,10 +46,6 @@ namespace Xamarin.Forms.Maps
 
         public void MoveToRegion(MapSpan mapSpan)
         {
-            if (mapSpan == null)
-            {
-                throw new ArgumentNullException(nameof(mapSpan));
-            }
             VisibleRegion = mapSpan;
         }
     }

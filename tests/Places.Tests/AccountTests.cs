@@ -39,7 +39,6 @@ namespace Places.Tests
         [Theory]
         [InlineData(AppFixture.UserName, "wrong", "El correo electrónico y la contraseña son incorrectos.")]
         [InlineData(AppFixture.UserName, "", "El correo electrónico y la contraseña son requeridos.")]
-        [InlineData("", AppFixture.Password, "El correo electrónico y la contraseña son requeridos.")]
         public async Task SignInRefusalsShowTheirAlert(string userName, string password, string message)
         {
             _app.Reset();

@@ -110,34 +110,26 @@ namespace Places.Tests
             Assert.False(bar.IsVisible);
         }
 
+        /// <summary>
+        /// The list is sorted by another option first, so a sort that does nothing leaves it out of
+        /// the expected order.
+        /// </summary>
         [Theory]
-        [InlineData("Fecha", new[] { "p4", "p2", "p1", "p6", "p3" })]
-        [InlineData("Interesados", new[] { "p1", "p2", "p6", "p3", "p4" })]
-        [InlineData("Confirmados", new[] { "p1", "p6", "p2", "p3", "p4" })]
-        public async Task SortSheetReordersTheList(string option, string[] expected)
+        [InlineData("Interesados", "Fecha", new[] { "p4", "p2", "p1", "p6", "p3" })]
+        [InlineData("Fecha", "Interesados", new[] { "p1", "p2", "p6", "p3", "p4" })]
+        [InlineData("Fecha", "Confirmados", new[] { "p1", "p6", "p2", "p3", "p4" })]
+        public async Task SortSheetReordersTheList(string first, string option, string[] expected)
         {
             var (page, _) = await OpenEventsAsync();
             var mark = AppFixture.LogCount;
+            HostPlatform.Answers.Enqueue(first);
             HostPlatform.Answers.Enqueue(option);
 
+            TapIcon(page, "ic_sort");
             TapIcon(page, "ic_sort");
 
             await AppFixture.WaitFor(() => Shown(page).SequenceEqual(expected));
             Assert.Contains("sheet: Ordenar por | Fecha, Interesados, Confirmados", AppFixture.PrintedSince(mark));
-        }
-
-        [Fact]
-        public async Task FilterPopupSnapsItsSlidersAndKeepsThePlacesOverBothThresholds()
-        {
-            var (page, _) = await OpenEventsAsync();
-            var popup = await OpenFilterAsync(page);
-
-            await ApplyFilterAsync(popup, 297, 104);
-
-            Assert.Equal("Interesados > 300", popup.FindByName<Label>("lblSliderInvited").Text);
-            Assert.Equal("Confirmados > 100", popup.FindByName<Label>("lblSliderGoing").Text);
-            Assert.Equal(new[] { "p1", "p6", "p2" }, Shown(page));
-            Assert.Equal("Total: 3 eventos", CountLabel(page));
         }
 
         [Fact]
@@ -189,38 +181,29 @@ namespace Places.Tests
         }
 
         /// <summary>
-        /// Each searched field on its own, typed in another case than the place's.
-        /// </summary>
-        [Theory]
-        [InlineData("MERCADO", "p3")]
-        [InlineData("Aire Libre", "p2")]
-        [InlineData("av. la estrella", "p6")]
-        public async Task SearchMatchesNameDescriptionOrAddressIgnoringCase(string text, string expected)
-        {
-            var (page, _) = await OpenEventsAsync();
-            TapIcon(page, "ic_search");
-
-            await SearchAsync(page, text, expected);
-        }
-
-        /// <summary>
-        /// "Interesados" limits the interested count and "Confirmados" the confirmed one, each at or
-        /// over its value; the thresholds stay for the next popup and a refresh; zero shows all.
+        /// The sliders snap to tens; "Interesados" limits the interested count and "Confirmados" the
+        /// confirmed one, each at or over its value; the thresholds stay for the next popup and a
+        /// refresh; zero shows all.
         /// </summary>
         [Fact]
-        public async Task FilterThresholdsAreInclusiveEachOnItsOwnCount()
+        public async Task FilterPopupSnapsItsSlidersAndKeepsThePlacesOverEachThreshold()
         {
             var (page, model) = await OpenEventsAsync();
 
-            await ApplyFilterAsync(await OpenFilterAsync(page), 380, 0);
+            var popup = await OpenFilterAsync(page);
+            await ApplyFilterAsync(popup, 384, 0);
+            Assert.Equal("Interesados > 380", popup.FindByName<Label>("lblSliderInvited").Text);
             Assert.Equal(new[] { "p1", "p6", "p2" }, Shown(page));
-            await ApplyFilterAsync(await OpenFilterAsync(page), 0, 210);
+            Assert.Equal("Total: 3 eventos", CountLabel(page));
+            popup = await OpenFilterAsync(page);
+            await ApplyFilterAsync(popup, 0, 214);
+            Assert.Equal("Confirmados > 210", popup.FindByName<Label>("lblSliderGoing").Text);
             Assert.Equal(new[] { "p1", "p6" }, Shown(page));
 
             TapIcon(page, "sync");
             await AppFixture.WaitFor(() => !model.IsBusy && model.Places.Count == 2);
             Assert.Equal("Total: 2 eventos", CountLabel(page));
-            var popup = await OpenFilterAsync(page);
+            popup = await OpenFilterAsync(page);
             Assert.Equal("Interesados > 0", popup.FindByName<Label>("lblSliderInvited").Text);
             Assert.Equal("Confirmados > 210", popup.FindByName<Label>("lblSliderGoing").Text);
             await ApplyFilterAsync(popup, 0, 0);

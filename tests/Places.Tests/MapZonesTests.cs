@@ -79,6 +79,12 @@ namespace Places.Tests
             Assert.Equal(new Position(-33.321101, -70.837450), map.VisibleRegion.Center);
             // Today 00:00-01:00: z1, z3 and z4 have readings; z2 has none at that hour.
             Assert.Equal(new[] { 2, 1, 5 }, Levels(page));
+            // z1: p1 (-33.3161, -70.8424), p2 (-33.3211, -70.8374).
+            Assert.Equal(new[]
+            {
+                new Position(-33.3161, -70.8424), new Position(-33.3161, -70.8374),
+                new Position(-33.3211, -70.8374), new Position(-33.3211, -70.8424)
+            }, map.ShapeCoordinates.First().Positions);
             var circle = Assert.Single(map.CustomPins);
             Assert.Equal("p6", circle.PlaceData.Id);
             Assert.Equal(3, circle.Level);
@@ -190,20 +196,6 @@ namespace Places.Tests
             Assert.Equal(new[] { 255, 0, 0 }, Rgb(5));
             Assert.Equal(Rgb(1), Rgb(0));
             Assert.Equal(Rgb(5), Rgb(9));
-        }
-
-        [Fact]
-        public async Task SquareIsBuiltFromTheZonesTwoCorners()
-        {
-            var page = await OpenZonesAsync();
-
-            // z1: p1 (-33.3161, -70.8424), p2 (-33.3211, -70.8374).
-            var square = Map(page).ShapeCoordinates.First();
-            Assert.Equal(new[]
-            {
-                new Position(-33.3161, -70.8424), new Position(-33.3161, -70.8374),
-                new Position(-33.3211, -70.8374), new Position(-33.3211, -70.8424)
-            }, square.Positions);
         }
     }
 }
