@@ -24,7 +24,7 @@ namespace Places.Droid
             global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
             global::Xamarin.FormsMaps.Init(this, savedInstanceState);
             FFImageLoading.Forms.Platform.CachedImageRenderer.Init(true);
-            Rg.Plugins.Popup.Popup.Init(this);
+            Rg.Plugins.Popup.Popup.Init(this, savedInstanceState);
             Acr.UserDialogs.UserDialogs.Init(this);
 
             // The shared layout code works in device-independent units, not pixels.

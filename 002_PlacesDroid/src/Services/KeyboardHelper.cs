@@ -1,3 +1,4 @@
+using Android.App;
 using Android.Content;
 using Android.Views.InputMethods;
 using Places.Utils;
@@ -13,7 +14,11 @@ namespace Places.Droid.Services
     {
         public void HideKeyboard()
         {
-            var activity = Xamarin.Essentials.Platform.CurrentActivity;
+            // The activity given to Forms.Init (MainActivity); Xamarin.Essentials 0.11 keeps its
+            // own current activity internal.
+#pragma warning disable CS0618
+            var activity = Forms.Context as Activity;
+#pragma warning restore CS0618
             if (activity == null)
             {
                 return;
