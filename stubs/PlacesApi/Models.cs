@@ -16,22 +16,11 @@ namespace PlacesApi
     /// <summary>An account; also the app's UserRegister body.</summary>
     public class UserRecord
     {
-        [JsonProperty("login")]
         public string Login { get; set; }
-
-        [JsonProperty("password")]
         public string Password { get; set; }
-
-        [JsonProperty("firstName")]
         public string FirstName { get; set; }
-
-        [JsonProperty("lastName")]
         public string LastName { get; set; }
-
-        [JsonProperty("phone")]
         public string Phone { get; set; }
-
-        [JsonProperty("langKey")]
         public string LangKey { get; set; }
     }
 

@@ -65,10 +65,6 @@ namespace PlacesApi
             api.MapPost("/register", async (HttpRequest req) =>
             {
                 var user = await Read<UserRecord>(req);
-                if (user == null || string.IsNullOrWhiteSpace(user.Login) || string.IsNullOrEmpty(user.Password))
-                {
-                    return Results.BadRequest();
-                }
                 lock (data)
                 {
                     if (FindUser(data, user.Login) != null)
@@ -108,10 +104,8 @@ namespace PlacesApi
             secured.MapGet("/search-near-to-point", (HttpRequest req) =>
             {
                 var q = req.Query;
-                if (!TryNumber(q["lat1"], out var lat) || !TryNumber(q["lon1"], out var lon))
-                {
-                    return Results.BadRequest();
-                }
+                var lat = Number(q["lat1"]);
+                var lon = Number(q["lon1"]);
                 var found = data.Places.Where(p => p.Location?.Length >= 2 && Km(lat, lon, p.Location[0], p.Location[1]) <= 100);
                 var sort = q["sort"].ToString().Split(',');
                 var prop = typeof(Place).GetProperty(sort[0].Trim(), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
@@ -130,10 +124,7 @@ namespace PlacesApi
             secured.MapPost("/search-dsi-in-range-square", async (HttpRequest req) =>
             {
                 var s = await Read<SquareSearch>(req);
-                if (s == null || !TryDate(s.StartDate, out var start))
-                {
-                    return Results.BadRequest();
-                }
+                var start = Date(s.StartDate);
                 var end = start.AddMinutes(s.MinutesRange);
                 var result = new List<SquareResult>();
                 foreach (var z in ZonesIn(data, s))
@@ -162,10 +153,7 @@ namespace PlacesApi
             secured.MapPost("/popular-times", async (HttpRequest req) =>
             {
                 var s = await Read<SquareSearch>(req);
-                if (s == null || !TryDate(s.StartDate, out var start))
-                {
-                    return Results.BadRequest();
-                }
+                var start = Date(s.StartDate);
                 var zones = ZonesIn(data, s).ToList();
                 var result = new List<SquareResult>();
                 for (var h = 0; h < 24; h++)
@@ -183,10 +171,7 @@ namespace PlacesApi
             secured.MapPost("/communes-level-in-range", async (HttpRequest req) =>
             {
                 var s = await Read<CommunesSearch>(req);
-                if (s == null || !TryDate(s.StartDate, out var start))
-                {
-                    return Results.BadRequest();
-                }
+                var start = Date(s.StartDate);
                 var end = start.AddMinutes(s.MinutesRange);
                 var result = data.Communes.Where(c => c.IdRegion == s.IdRegion).Select(c => new CommunesResult
                 {
@@ -199,10 +184,6 @@ namespace PlacesApi
             secured.MapPost("/favouriteList", async (HttpContext ctx) =>
             {
                 var body = await Read<FavouriteList>(ctx.Request);
-                if (body == null)
-                {
-                    return Results.BadRequest();
-                }
                 favourites[((UserRecord)ctx.Items["user"]).Login] = body.list ?? new List<string>();
                 return Results.Ok();
             });
@@ -272,28 +253,21 @@ namespace PlacesApi
         }
 
         /// <summary>Accepts '.' or ',' as the decimal separator (the app joins numbers with the device culture).</summary>
-        static bool TryNumber(string text, out double value)
+        static double Number(string text)
         {
-            return double.TryParse((text ?? "").Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+            return double.Parse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         /// <summary>startDate is local wall-clock time, e.g. 2026-12-13T14:00:00.</summary>
-        static bool TryDate(string text, out DateTime value)
+        static DateTime Date(string text)
         {
-            return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out value);
+            return DateTime.Parse(text, CultureInfo.InvariantCulture);
         }
 
         static async Task<T> Read<T>(HttpRequest req) where T : class
         {
             using var reader = new StreamReader(req.Body, Encoding.UTF8);
-            try
-            {
-                return JsonConvert.DeserializeObject<T>(await reader.ReadToEndAsync());
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
+            return JsonConvert.DeserializeObject<T>(await reader.ReadToEndAsync());
         }
 
         static IResult Json(object value)
