@@ -158,22 +158,31 @@ namespace Places.Droid.Renderers
 
                         NativeMap.AddCircle(circleOptions);
 
-                        var markerOptions = new MarkerOptions();
-                        markerOptions.SetPosition(new LatLng(shape.PlaceData.Position.Latitude, shape.PlaceData.Position.Longitude));
-                        markerOptions.SetTitle(shape.PlaceData.Label);
-                        // Counts appear only when flagged valid; otherwise the snippet is empty.
-                        if (shape.PlaceData.ValidInvitationNumber)
-                        {
-                            markerOptions.SetSnippet("Confirmed:" + shape.PlaceData.ConfirmedInvitationNumber + " / Interested:" + shape.PlaceData.InterestedInvitationNumber);
-                        }
-                        else
-                        {
-                            markerOptions.SetSnippet("");
-                        }
+                        var markerOptions = PlaceMarker(shape.PlaceData);
                         Android.Gms.Maps.Model.BitmapDescriptor pinicon = Android.Gms.Maps.Model.BitmapDescriptorFactory.FromResource(EventResource);
                         markerOptions.SetIcon(pinicon);                        
                         NativeMap.AddMarker(markerOptions);
             }
+        }
+
+        /// <summary>
+        /// A marker at the place with its name as title; the counts appear in the snippet only when
+        /// flagged valid, otherwise the snippet is empty.
+        /// </summary>
+        internal static MarkerOptions PlaceMarker(Place place)
+        {
+            var markerOptions = new MarkerOptions();
+            markerOptions.SetPosition(new LatLng(place.Position.Latitude, place.Position.Longitude));
+            markerOptions.SetTitle(place.Label);
+            if (place.ValidInvitationNumber)
+            {
+                markerOptions.SetSnippet("Confirmed:" + place.ConfirmedInvitationNumber + " / Interested:" + place.InterestedInvitationNumber);
+            }
+            else
+            {
+                markerOptions.SetSnippet("");
+            }
+            return markerOptions;
         }
 
         private void PositionMap()

@@ -3,7 +3,6 @@ using System.ComponentModel;
 
 using Android.Content;
 using Android.Gms.Maps;
-using Android.Gms.Maps.Model;
 
 using Places.Controls;
 using Places.Models;
@@ -52,19 +51,7 @@ namespace Places.Droid.Renderers
 
             foreach (var place in places)
             {
-                var markerOptions = new MarkerOptions();
-                markerOptions.SetPosition(new LatLng(place.Position.Latitude, place.Position.Longitude));
-                markerOptions.SetTitle(place.Label);
-                // Counts appear only when flagged valid; otherwise the snippet is empty.
-                if (place.ValidInvitationNumber)
-                {
-                    markerOptions.SetSnippet("Confirmed:" + place.ConfirmedInvitationNumber + " / Interested:" + place.InterestedInvitationNumber);
-                }
-                else
-                {
-                    markerOptions.SetSnippet("");
-                }
-                NativeMap.AddMarker(markerOptions);
+                NativeMap.AddMarker(CustomMapPolygonRenderer.PlaceMarker(place));
             }
         }
     }
