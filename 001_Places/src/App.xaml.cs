@@ -36,7 +36,9 @@ namespace Places
         protected override void OnSleep()
         {
             // Sends only the ids of places marked favourite when the app goes to the background;
-            // this assumes Places was filled beforehand.
+            // before any places were loaded there is nothing to send.
+            if (AppSettings.Places == null)
+                return;
             var favourites = AppSettings.Places.Where(x => x.Favorite == true).Select(x => x.Id);
             _suggestionService.UploadFavourites(favourites.ToList());
         }

@@ -252,10 +252,10 @@ namespace PlacesApi
             return 6371 * 2 * Math.Asin(Math.Min(1, Math.Sqrt(a)));
         }
 
-        /// <summary>Accepts '.' or ',' as the decimal separator (the app joins numbers with the device culture).</summary>
+        /// <summary>A number written with '.' as the decimal separator.</summary>
         static double Number(string text)
         {
-            return double.Parse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture);
+            return double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         /// <summary>startDate is local wall-clock time, e.g. 2026-12-13T14:00:00.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Places.Host;
@@ -152,6 +153,8 @@ namespace Places.Tests
         [Fact]
         public async Task TappingAPlaceOpensItsDetailWithBackDirectionsAndShare()
         {
+            // A phone set to Spanish (Chile) writes decimals with a comma.
+            CultureInfo.CurrentCulture = new CultureInfo("es-CL");
             var (page, _) = await OpenEventsAsync();
             var shared = new List<ShareTextRequest>();
             EventHandler<ShareTextRequest> onShare = (sender, request) => shared.Add(request);

@@ -118,9 +118,40 @@ namespace Places.Tests
             Assert.Equal("p4", ((PlaceViewModel)main.Navigation.ModalStack.Last().BindingContext).Place.Id);
         }
 
+        /// <summary>
+        /// With no events near the events tab's point, the map searches around the device's
+        /// position: here the fallback location, in Valparaíso.
+        /// </summary>
+        [Fact]
+        public async Task MapTabSearchesAroundTheFallbackLocationWhenTheEventsTabFoundNone()
+        {
+            var url = _app.StartApi(new
+            {
+                users = new[] { new { login = AppFixture.UserName, password = AppFixture.Password } },
+                places = new[] { TestData.Place("p5", "Festival de Valparaíso", "Lejos de Santiago.", "Av. Brasil 1", -33.0472, -71.6127, new DateTime(2099, 12, 31), 500, 1200, 5) }
+            });
+            AppSettings.FallbackMapsLocation = "-33.0472,-71.6127";
+            try
+            {
+                var main = await _app.SignInAsync(url);
+                await AppFixture.WaitFor(() => AppSettings.Places != null);
+                var model = (CustomMapViewModel)AppFixture.ShowTab<MapView>(main).BindingContext;
+                await AppFixture.WaitFor(() => !model.IsBusy && model.CustomPins?.Count == 1);
+                Assert.Equal("p5", model.CustomPins[0].Id);
+            }
+            finally
+            {
+                AppSettings.FallbackMapsLocation = AppSettings.DefaultFallbackMapsLocation;
+            }
+        }
+
         [Fact]
         public async Task GoingToTheBackgroundUploadsTheFavouriteIds()
         {
+            // On LoginView, before any places were loaded, there is nothing to send.
+            _app.Reset();
+            _app.App.SendSleep();
+
             var map = await OpenMapAsync(await _app.SignInAsync());
             using (var http = new HttpClient())
             {

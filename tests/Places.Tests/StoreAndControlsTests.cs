@@ -51,15 +51,23 @@ namespace Places.Tests
             Assert.Equal(picked, form.DatePicker.SelectedDate);
             Assert.Equal(picked.ToString("MM/dd/yyyy"), form.DatePicker.Descendants().OfType<CustomEntry>().Single().Text);
             Assert.Single(form.Layout.Children);
+            var centred = calendar.Bounds;
 
-            // Opened again with a date chosen, it stays open until a tap outside closes it.
+            // Opened again with a date chosen, it stays open, centred as before, until a tap
+            // outside closes it.
             form.DatePicker.DatePickerFocused();
             Assert.Contains(calendar, form.Layout.Children);
+            Assert.Equal(centred, calendar.Bounds);
             Assert.Equal(picked, calendar.SelectedDate);
             var overlay = (View)form.Layout.Children[1];
             overlay.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(overlay);
             Assert.Single(form.Layout.Children);
             Assert.Equal(picked, form.DatePicker.SelectedDate);
+
+            // A date set from outside shows its month, where a tap selects a day.
+            var other = new DatePickerDropDown { SelectedDate = picked.AddMonths(2) };
+            AppFixture.Tap(other, v => v is Label day && day.Text == "20");
+            Assert.Equal(picked.AddMonths(2).AddDays(5), other.SelectedDate);
         }
 
         [Fact]
@@ -92,6 +100,10 @@ namespace Places.Tests
             form.DropDown.ItemSelected += (sender, item) => raised = item;
             form.DropDown.CommandParameter = "comuna";
             form.DropDown.Command = new Command(p => ran = p);
+
+            // The time picked is the one stored.
+            form.TimePicker.Time = new TimeSpan(10, 30, 0);
+            Assert.Equal(form.TimePicker.Time, form.TimePicker.SelectedTime);
 
             form.TimePicker.OnNext();
             var list = form.DropDown.DropDownView;

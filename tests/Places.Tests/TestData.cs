@@ -12,7 +12,7 @@ namespace Places.Tests
     {
         static readonly DateTime Long = new DateTime(2099, 12, 31, 22, 0, 0);
 
-        static object Place(string id, string name, string description, string address, double lat, double lon, DateTime end, int confirmed, int interested, int estimation)
+        internal static object Place(string id, string name, string description, string address, double lat, double lon, DateTime end, int confirmed, int interested, int estimation)
         {
             return new
             {

@@ -18,12 +18,12 @@ namespace Places.Controls
 
 
         /// <summary>
-        /// Copies Time into SelectedTime whenever a change to Time is announced, so a bound model
-        /// follows the picker while it is open, not only on focus loss.
+        /// Copies Time into SelectedTime whenever Time has changed, so a bound model follows the
+        /// picker while it is open, not only on focus loss.
         /// </summary>
-        protected override void OnPropertyChanging(string propertyName = null)
+        protected override void OnPropertyChanged(string propertyName = null)
         {
-            base.OnPropertyChanging(propertyName);
+            base.OnPropertyChanged(propertyName);
             if (propertyName == TimeProperty.PropertyName)
                 SetSelectedTime(this.Time);
 

@@ -191,9 +191,10 @@ namespace Places.Controls
             // Centre of the field's bottom edge, kept for the SizeChanged handler. For example,
             // bounds (10, 50, 200, 40) give the point (110, 90).
             _point = new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height);
-            // This first position is provisional because the drop-down's size is unknown until
-            // layout. SizeChanged then re-centres it under _point.
-            AbsoluteLayoutParent.Children.Add(DropDown, new Point(bounds.X + 1, bounds.Y + bounds.Height));
+            // On the first open this position is provisional because the drop-down's size is
+            // unknown until layout. SizeChanged then re-centres it under _point. Later opens keep
+            // the size, so SizeChanged does not fire and the known width centres it here.
+            AbsoluteLayoutParent.Children.Add(DropDown, DropDown.Width > 0 ? _point.Offset(-DropDown.Width / 2, 0) : new Point(bounds.X + 1, bounds.Y + bounds.Height));
             // With no selection, the calendar opens on the current month.
             DropDown.DisplayedDate = SelectedDate ?? DateTime.Now;
         }

@@ -33,7 +33,7 @@ namespace Places.Controls
                 _selectedDate = value;
                 if (value.HasValue)
                 {
-                    InitializeDate(value.Value);
+                    DisplayedDate = value.Value;
                 }
                 ValueChanged?.Invoke(this, new ValueChangedEventArgs<DateTime?>(value));
             }
@@ -171,7 +171,7 @@ namespace Places.Controls
                                     Labels[i, j].BackgroundColor = Color.Silver;
                                     Labels[i, j].TextColor = Color.DarkGray;
                                 }
-                                else if (startDate.Date >= MainDate.Date)
+                                else if (startDate.Month == date.Month)
                                 {
                                     Labels[i, j].BackgroundColor = Color.White;
                                     Labels[i, j].TextColor = Color.Black;

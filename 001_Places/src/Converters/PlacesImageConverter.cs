@@ -12,8 +12,8 @@ namespace Places.Converters
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // A non-null value is passed through only in fake mode. Otherwise the result is always
-            // null.
+            // A non-null value is passed through. Only in fake mode does a null value get a
+            // sample image.
             if (AppSettings.UseFakes)
             {
                 if (value != null)
@@ -26,7 +26,7 @@ namespace Places.Converters
                 return Device.RuntimePlatform == Device.UWP ? $"Assets/i_hotel_{num}.jpg" : $"i_hotel_{num}";
             }
 
-            return null;
+            return value;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -22,7 +22,8 @@ namespace Places.Helpers
             // Spherical law of cosines. The cosine is turned into an arc angle in degrees.
             double theta = lon1 - lon2;
             double dist = Math.Sin(Deg2Rad(lat1)) * Math.Sin(Deg2Rad(lat2)) + Math.Cos(Deg2Rad(lat1)) * Math.Cos(Deg2Rad(lat2)) * Math.Cos(Deg2Rad(theta));
-            dist = Math.Acos(dist);
+            // Rounding can take the cosine of a near-zero distance just past 1.
+            dist = Math.Acos(Math.Min(dist, 1));
             dist = Rad2Deg(dist);
             // One degree of arc is 60 nautical miles, and × 1.1515 gives statute miles. Example:
             // 1° → 69.09 mi → 111.19 km.

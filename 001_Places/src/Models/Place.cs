@@ -26,7 +26,8 @@ namespace Places.Models
         /// </summary>
         private bool IsTimerRunning = false;
         /// <summary>
-        /// Setting this stops the countdown on its next tick without updating Count.
+        /// Setting this stops the countdown on its next tick without updating Count; the stop
+        /// clears it, so StartTimer can be called again.
         /// </summary>
         public bool IsTimerCancel = false;
 
@@ -52,10 +53,12 @@ namespace Places.Models
                 {
                     if (IsTimerCancel)
                     {
+                        IsTimerRunning = IsTimerCancel = false;
                         return false;
                     }
 
-                    Device.BeginInvokeOnMainThread(() =>
+                    // The timer calls back on the main thread, so the values below are updated
+                    // before the zero check reads them.
                     {
 
                         // Decrement with borrow. Example: 1:00:00 becomes 0:59:59. Going below
@@ -85,7 +88,7 @@ namespace Places.Models
                             OnFinish(null, Name);
                         }
                         Count = $"Finaliza en: {string.Format("{0:00}:{1:00}:{2:00}", hour, mins, counter)}";
-                    });
+                    }
 
                     // Reaching zero clears the running flag, so StartTimer can be called again.
                     if (hour == 0 && mins == 0 && counter == 0)

@@ -17,7 +17,7 @@ namespace Places.Validations
             {
                 return false;
             }
-            var emailregex = new Regex(@"\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+            var emailregex = new Regex(@"^\w+([-+.']\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
             // A trailing dot is rejected separately.
             return emailregex.IsMatch(value) && !value.EndsWith(".");
         }

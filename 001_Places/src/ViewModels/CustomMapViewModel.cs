@@ -79,10 +79,11 @@ namespace Places.ViewModels
             }
             catch (HttpRequestException exception)
             {
-                string message = exception.Message;
+                await _dialogService.ShowAlertAsync(exception.Message, "Error", "ok");
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                await _dialogService.ShowAlertAsync(exception.Message, "Error", "ok");
             }
             finally
             {

@@ -60,7 +60,7 @@ namespace Places.ViewModels
                 Suggestions = new List<Models.Place>();
                 Favorites = new List<Models.Place>();
                 IsBusy = true;
-                Suggestions = AppSettings.Places;
+                Suggestions = AppSettings.Places ?? new List<Models.Place>();
                 Favorites = Suggestions.Where(x => x.Favorite).ToList();
                 IsEmpty = Favorites.Count <= 0;
             }

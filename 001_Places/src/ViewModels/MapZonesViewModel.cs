@@ -1,6 +1,7 @@
 using Microcharts;
 using Newtonsoft.Json;
 using Places.Models;
+using Places.Services.Dialog;
 using Places.Services.Location;
 using Places.Services.Suggestion;
 using Places.ViewModels.Base;
@@ -26,6 +27,7 @@ namespace Places.ViewModels
         private List<CustomCircle> _customPins;
         private readonly ISuggestionService _suggestionService;
         private readonly ILocationService _locationService;
+        private readonly IDialogService _dialogService;
         private double _left;
         private double _right;
         private double _top;
@@ -60,6 +62,7 @@ namespace Places.ViewModels
         {
             _locationService = Locator.Instance.Resolve<ILocationService>();
             _suggestionService = Locator.Instance.Resolve<ISuggestionService>();
+            _dialogService = Locator.Instance.Resolve<IDialogService>();
             Start = DateTime.Now;
             StartTime = new TimeSpan(0, 0, 0);
             //start as today
@@ -291,10 +294,11 @@ namespace Places.ViewModels
             }
             catch (HttpRequestException exception)
             {
-                string message = exception.Message;
+                await _dialogService.ShowAlertAsync(exception.Message, "Error", "ok");
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                await _dialogService.ShowAlertAsync(exception.Message, "Error", "ok");
             }
             finally
             {
@@ -321,6 +325,7 @@ namespace Places.ViewModels
         }
         public void SetLocation(double latitude = -33.321101, double longitude = -70.837450)
         {
+            Map.PropertyChanged -= Map_PropertyChanged;
             Map.PropertyChanged += Map_PropertyChanged;
             Map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(latitude, longitude), Distance.FromMiles(0.5)));
         }
@@ -339,12 +344,13 @@ namespace Places.ViewModels
                 }
 
                 CancellationToken token = tokenSource.Token;
-                _ = Task.Factory.StartNew(async () =>
+                _ = Task.Factory.StartNew(() =>
                 {
                     token.WaitHandle.WaitOne(300);
                     if (!token.IsCancellationRequested)
                     {
-                        await InitializeAsync(null);
+                        // The load sets bound properties, so it runs on the main thread.
+                        Device.BeginInvokeOnMainThread(async () => await InitializeAsync(null));
                     }
 
                 });

@@ -65,7 +65,7 @@ namespace Places.ViewModels
 
         public override async Task InitializeAsync(object navigationData)
         {
-            AppSettings.UserRegister = _authenticationService.GetUserInfoAsync().Result;
+            AppSettings.UserRegister = await _authenticationService.GetUserInfoAsync();
             LoadData();
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using Places.Models;
@@ -46,17 +47,17 @@ namespace Places.ViewModels
 
         private void OnGo()
         {
-            // Builds a directions URL with coordinates formatted by the current culture, for
-            // example "-33.43,-70.62".
-            Device.OpenUri(new Uri("http://maps.apple.com/?daddr=" + Place.Latitude + "," + Place.Longitude));
+            // Builds a directions URL with coordinates written with a dot whatever the culture,
+            // for example "-33.43,-70.62".
+            Device.OpenUri(new Uri("http://maps.apple.com/?daddr=" + Place.Latitude.ToString(CultureInfo.InvariantCulture) + "," + Place.Longitude.ToString(CultureInfo.InvariantCulture)));
         }
 
         private async void OnShare()
         {
-            // The address string is sent as the share Uri, not as text.
+            // The address is shared as text.
             await DataTransfer.RequestAsync(new ShareTextRequest
             {
-                Uri = Place.Address,
+                Text = Place.Address,
                 Title = "Share Web Link"
             });
         }

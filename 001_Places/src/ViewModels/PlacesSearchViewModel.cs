@@ -171,11 +171,11 @@ namespace Places.ViewModels
             }
             catch (HttpRequestException e)
             {
-                await _dialogService.ShowAlertAsync("Error", e.Message, "ok");
+                await _dialogService.ShowAlertAsync(e.Message, "Error", "ok");
             }
             catch (Exception e)
             {
-                await _dialogService.ShowAlertAsync("Error", e.Message, "ok");
+                await _dialogService.ShowAlertAsync(e.Message, "Error", "ok");
             }
             finally
             {
@@ -307,6 +307,7 @@ namespace Places.ViewModels
                     Places = searchList;
                 }
 
+                CountPlaces = "Total: " + this.Places.Count + " eventos";
                 IsBusy = false;
             }
         }

@@ -84,11 +84,12 @@ namespace Places.Views {
          var token = tokenSource.Token;
 
          // Runs off the UI thread so the 500 ms wait never blocks the slider.
-         Task.Factory.StartNew(async () => {
+         Task.Factory.StartNew(() => {
             // Wakes early when cancelled; the check below then skips the reload.
             token.WaitHandle.WaitOne(500);
             if(!token.IsCancellationRequested) {
-               await model.InitializeAsync(null);
+               // The load sets bound properties, so it runs on the main thread.
+               Device.BeginInvokeOnMainThread(async () => await model.InitializeAsync(null));
             }
          });
       }

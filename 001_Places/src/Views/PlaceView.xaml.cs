@@ -27,7 +27,7 @@ namespace Places.Views
 
         protected override void OnAppearing()
         {
-            base.OnDisappearing();
+            base.OnAppearing();
         }
     }
 }

@@ -6,6 +6,7 @@ using Places.ViewModels.Base;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using System.Globalization;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
@@ -16,13 +17,12 @@ using Xamanimation;
 namespace Places.Services.Suggestion
 {
     /// <summary>
-    /// Each call builds a new HttpClient from App.Settings.URL and adds a bearer header from
-    /// AppSettings.User.Token. Without a signed-in user and token, the lookup throws and the call
-    /// ends as a failure.
+    /// Each call builds its own HttpClient, disposed when the call ends, from App.Settings.URL
+    /// and adds a bearer header from AppSettings.User.Token. Without a signed-in user and token,
+    /// the lookup throws and the call ends as a failure.
     /// </summary>
     class SuggestionService : ISuggestionService
     {
-        HttpClient client;
         public SuggestionService()
         {
 
@@ -33,8 +33,7 @@ namespace Places.Services.Suggestion
             try
             {
                 Locator.Instance.Resolve<IDialogService>();
-                client = new HttpClient();
-                latitude = -33.43076; longitude = -70.62801;
+                using var client = new HttpClient();
                 client.BaseAddress = new Uri(App.Settings.URL);
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Clear();
@@ -44,9 +43,9 @@ namespace Places.Services.Suggestion
                 }
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
-                // Numbers are joined using the current culture's format. size=5000 asks for up to
+                // Numbers are written with a dot whatever the culture. size=5000 asks for up to
                 // 5000 places, sorted by confirmed invitations from highest to lowest.
-                var response = await client.GetAsync("search-near-to-point?lat1=" + latitude + "&lon1=" + longitude + "&size=5000&sort=confirmedInvitationNumber,desc");
+                var response = await client.GetAsync("search-near-to-point?lat1=" + latitude.ToString(CultureInfo.InvariantCulture) + "&lon1=" + longitude.ToString(CultureInfo.InvariantCulture) + "&size=5000&sort=confirmedInvitationNumber,desc");
                 if (response.IsSuccessStatusCode)
                 {
                     return JsonConvert.DeserializeObject<List<Place>>(await response.Content.ReadAsStringAsync());
@@ -67,7 +66,7 @@ namespace Places.Services.Suggestion
             try
             {
                 Locator.Instance.Resolve<IDialogService>();
-                client = new HttpClient();
+                using var client = new HttpClient();
                 // Whole minutes between the two times, rounded: 10:00 to 11:30 gives 90, and an
                 // end before the start gives a negative number.
                 TimeSpan span = endDate.Subtract(startTime);
@@ -77,9 +76,8 @@ namespace Places.Services.Suggestion
                 client.DefaultRequestHeaders.Add("Authorization", @"Bearer " + AppSettings.User.Token.Id_token);
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 // The date is sent with no offset or zone, so a local DateTime goes out as local
-                // wall-clock time. In a custom format, ':' stands for the culture's time
-                // separator.
-                var dateformat = startTime.ToString("yyyy-MM-ddTHH:mm:ss");
+                // wall-clock time. The invariant culture keeps ':' as the time separator.
+                var dateformat = startTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
                 // P1 is the upper-left corner and P2 the lower-right.
                 var json = new SquareSearch
                 {
@@ -111,13 +109,13 @@ namespace Places.Services.Suggestion
             try
             {
                 Locator.Instance.Resolve<IDialogService>();
-                client = new HttpClient();
+                using var client = new HttpClient();
 
                 client.BaseAddress = new Uri(App.Settings.URL);
                 client.DefaultRequestHeaders.Clear();
                 client.DefaultRequestHeaders.Add("Authorization", @"Bearer " + AppSettings.User.Token.Id_token);
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                var dateformat = startTime.ToString("yyyy-MM-ddTHH:mm:ss");
+                var dateformat = startTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
                 // Same body as the squares search, but minutesRange is left unset.
                 var json = new SquareSearch
                 {
@@ -152,13 +150,13 @@ namespace Places.Services.Suggestion
             try
             {
                 Locator.Instance.Resolve<IDialogService>();
-                client = new HttpClient();
+                using var client = new HttpClient();
 
                 client.BaseAddress = new Uri(App.Settings.URL);
                 client.DefaultRequestHeaders.Clear();
                 client.DefaultRequestHeaders.Add("Authorization", @"Bearer " + AppSettings.User.Token.Id_token);
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-                var dateformat = startTime.ToString("yyyy-MM-ddTHH:mm:ss");
+                var dateformat = startTime.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
                 var json = new CommunesSearch {
                                     startDate = dateformat,
                         minutesRange = minutesRange,
@@ -190,7 +188,7 @@ namespace Places.Services.Suggestion
             try
             {
                 Locator.Instance.Resolve<IDialogService>();
-                client = new HttpClient();
+                using var client = new HttpClient();
 
                 client.BaseAddress = new Uri(App.Settings.URL);
                 client.DefaultRequestHeaders.Clear();
