@@ -97,8 +97,10 @@ namespace Places.Droid.Renderers
             var mapView = Control;
             var mpage = (CustomMapPolygon)sender;
             // Polygons are added without clearing, so they stack on the shapes already drawn until
-            // a CustomPins change clears the map.
-            if (e.PropertyName.Equals("ShapeCoordinates"))
+            // a CustomPins change clears the map. NativeMap is null until the map is ready; changes
+            // before then are skipped, and the view model reloads both once the map reports its
+            // region.
+            if (e.PropertyName.Equals("ShapeCoordinates") && NativeMap != null)
             {
                 NativeMap.MyLocationEnabled = mpage.IsShowingUser;
                 // Sets the element's IsShowingUser to true; the location layer above was set from
@@ -107,7 +109,7 @@ namespace Places.Droid.Renderers
                 AddSquares(mapView, mpage.ShapeCoordinates);
                 shapeCoordinates = mpage.ShapeCoordinates;
             }
-            if (e.PropertyName.Equals("CustomPins"))
+            if (e.PropertyName.Equals("CustomPins") && NativeMap != null)
             {
                 // Clear also removes polygons, so every shape drawn earlier disappears before the
                 // pins are redrawn.

@@ -32,17 +32,17 @@ namespace Places.Droid.Renderers
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            // Runs on every element property change, and each run adds another overlay on top of
-            // those added before.
-            map = Control;
+            // Runs on every element property change, but only the first run after a map view's map
+            // is ready adds the overlay; map remembers the view that has it.
             customMap = (CustomMapTitle)sender;
 
-            // Generate our custom tile provider and set the settings
-            var tileProvider = new CustomTileProvider(512, 512, customMap.MapTileTemplate);
-            var tileOverlayOption = new TileOverlayOptions().InvokeTileProvider(tileProvider);
             // NativeMap is null until the map is ready, so changes before then add no overlay.
-            if (NativeMap != null)
+            if (NativeMap != null && map != Control)
             {
+                map = Control;
+                // Generate our custom tile provider and set the settings
+                tileProvider = new CustomTileProvider(512, 512, customMap.MapTileTemplate);
+                var tileOverlayOption = new TileOverlayOptions().InvokeTileProvider(tileProvider);
                 NativeMap.AddTileOverlay(tileOverlayOption);
             }
         }

@@ -16,6 +16,8 @@ namespace Places.Droid.Renderers
     /// </summary>
     public class CustomTimePickerRenderer : TimePickerRenderer
     {
+        EventHandler<FocusEventArgs> focusedHandler, unfocusedHandler;
+
         // pass context with the constructor
         public CustomTimePickerRenderer(Context context) : base(context) { }
 
@@ -23,6 +25,11 @@ namespace Places.Droid.Renderers
         {
             // be sure to call the base class implementation
             base.OnElementChanged(e);
+            if (e.OldElement != null)
+            {
+                e.OldElement.Focused -= focusedHandler;
+                e.OldElement.Unfocused -= unfocusedHandler;
+            }
 
             var view = (CustomTimePicker)Element;
             if (view != null && Control != null)
@@ -61,7 +68,7 @@ namespace Places.Droid.Renderers
 
                 // On focus the picker starts at the selected time, or the current time if none;
                 // text takes the placeholder color while editing.
-                view.Focused += (sender, ea) =>
+                view.Focused += focusedHandler = (sender, ea) =>
                 {
                     if (!view.SelectedTime.HasValue)
                     {
@@ -73,11 +80,21 @@ namespace Places.Droid.Renderers
                     }
                     Control?.SetTextColor(view.PlaceholderColor.ToAndroid());
                 };
-                view.Unfocused += (sender, ea) =>
+                view.Unfocused += unfocusedHandler = (sender, ea) =>
                 {
                     Control?.SetTextColor(view.TextColor.ToAndroid());
                 };
             }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                Element.Focused -= focusedHandler;
+                Element.Unfocused -= unfocusedHandler;
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -150,14 +167,15 @@ namespace Places.Droid.Renderers
 
         /// <summary>
         /// Scales Forms units by screen pixels over page width, e.g. 1080 px over a 360-wide page
-        /// gives 3, so 10 becomes 30. Adding 0.5 before truncating rounds to nearest.
+        /// gives 3, so 10 becomes 30; before the page is laid out (width -1 or 0) the screen
+        /// density is used. Adding 0.5 before truncating rounds to nearest.
         /// </summary>
         public int FdpToPix(Context context, float fdp)
         {
             float width = context.Resources.DisplayMetrics.WidthPixels;
             float appWidth = (float)Xamarin.Forms.Application.Current.MainPage.Width;
 
-            var ratio = width / appWidth;
+            var ratio = appWidth > 0 ? width / appWidth : context.Resources.DisplayMetrics.Density;
 
             return (int)(fdp * ratio + 0.5f);
         }
