@@ -6,10 +6,7 @@ namespace Places.Controls
 {
     public class CustomEntry : Entry
     {
-        /// <summary>
-        /// The property id is registered under the name EntryCornerRadius.
-        /// </summary>
-        public static readonly BindableProperty EntryBorderRadiusProperty = BindableProperty.Create(nameof(EntryCornerRadius), typeof(double), typeof(CustomEntry), 0.0);
+        public static readonly BindableProperty EntryCornerRadiusProperty = BindableProperty.Create(nameof(EntryCornerRadius), typeof(double), typeof(CustomEntry), 0.0);
 
         public static readonly BindableProperty EntryBorderColorProperty = BindableProperty.Create(nameof(EntryBorderColor), typeof(Color), typeof(CustomEntry), Color.Default);
 
@@ -17,8 +14,8 @@ namespace Places.Controls
 
         public double EntryCornerRadius
         {
-            get { return (double)GetValue(EntryBorderRadiusProperty); }
-            set { SetValue(EntryBorderRadiusProperty, value); }
+            get { return (double)GetValue(EntryCornerRadiusProperty); }
+            set { SetValue(EntryCornerRadiusProperty, value); }
         }
 
         public Color EntryBorderColor

@@ -15,10 +15,10 @@ namespace Places.Controls
         public MapZonesViewModel Model { get; set; }
         public CustomMapCircle()
         {
-            this.PropertyChanged += CustomMapPolygon_PropertyChanged;
+            this.PropertyChanged += CustomMapCircle_PropertyChanged;
         }
 
-        private void CustomMapPolygon_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void CustomMapCircle_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // Changes to the shape list do not move the map, so they are not reported as a new
             // visible area.

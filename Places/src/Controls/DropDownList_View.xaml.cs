@@ -452,9 +452,9 @@ namespace Places.Controls
                 _label.TextColor=PlaceholderTextColor;
                 return;
             }
-            var blah = SelectedItem.ToString()?.ToLower().StartsWith("mobile.");
+            var showsTypeName = SelectedItem.ToString()?.ToLower().StartsWith("mobile.");
             string txt = SelectedItem.ToString();
-            if (blah != null && (bool)blah)
+            if (showsTypeName == true)
             {
                 txt = SelectedItem.GetType().GetProperty("Name").GetValue(SelectedItem) != null
                     ? SelectedItem.GetType().GetProperty("Name").GetValue(SelectedItem).ToString()
@@ -467,7 +467,7 @@ namespace Places.Controls
         /// Call this after a property of the selected item changes in place. Such a change raises
         /// no SelectedItem change, so the label would not update.
         /// </summary>
-        public void RefereshSelectedItemName()
+        public void RefreshSelectedItemName()
         {
             SetSelectedText();
         }

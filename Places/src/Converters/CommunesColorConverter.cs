@@ -11,11 +11,11 @@ namespace Places.Converters
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
 			// Expects a numeric string. Int32.Parse throws on any non-numeric text.
-			string colorValue1 = (string)value;
-			if (!string.IsNullOrEmpty(colorValue1))
+			string levelText = (string)value;
+			if (!string.IsNullOrEmpty(levelText))
 			{
-				int colorValue2 = Int32.Parse(colorValue1);
-				return new Color(ColorMap.Red(colorValue2), ColorMap.Green(colorValue2), ColorMap.Blue(colorValue2));
+				int level = Int32.Parse(levelText);
+				return new Color(ColorMap.Red(level), ColorMap.Green(level), ColorMap.Blue(level));
 			}
 			// Null or empty input gives no color.
 			return null;

@@ -241,7 +241,7 @@ namespace Places.ViewModels
             try
             {
                 _shapeCoordinates = new List<SquareModel>();
-                List<SquareModel> currentsShapes = new List<SquareModel>();
+                List<SquareModel> currentShapes = new List<SquareModel>();
                 IsBusy = true;
                 var result = await _suggestionService.GetSquaresAsync(new Position(Top, Left), new Position(Bottom, Right), ConvertToDateTime(Start.Value, StartTime.Value), ConvertToDateTime(Start.Value, EndTime.Value));
                 var popularTimes = await _suggestionService.GetPopularTimesAsync(new Position(Top, Left), new Position(Bottom, Right), ConvertToDateTime(Start.Value, StartTime.Value));
@@ -273,7 +273,7 @@ namespace Places.ViewModels
                             },
                                 Level = int.Parse(item.level)
                             };
-                            currentsShapes.Add(shapeItem);
+                            currentShapes.Add(shapeItem);
                         }
                     }
                 }
@@ -282,7 +282,7 @@ namespace Places.ViewModels
                     await GetCommunesAsync();
                 }
                 CustomPins = places;
-                ShapeCoordinates = currentsShapes;
+                ShapeCoordinates = currentShapes;
                 // LoadChart
                 var entries = popularTimes.Select(x => new Microcharts.Entry(float.Parse(x.level))
                 {

@@ -48,8 +48,8 @@ namespace Places.Views
             // Snaps to the nearest multiple of ten, e.g. 347 becomes 35 * 10 = 350. Setting Value
             // here raises ValueChanged again with the snapped value, which is already a multiple,
             // so the second pass changes nothing and the recursion stops.
-            var mod = Math.Round(val / StepValue);
-            ((Slider)sender).Value = mod * StepValue;
+            var roundedValue = Math.Round(val / StepValue);
+            ((Slider)sender).Value = roundedValue * StepValue;
             lblSliderInvited.Text = "Interesados > " + sliderInvited.Value.ToString();
 
         }
@@ -57,8 +57,8 @@ namespace Places.Views
         private void OnSliderGoingValueChanged(object sender, ValueChangedEventArgs e)
         {
             var val = (double)e.NewValue;
-            var mod = Math.Round(val / StepValue);
-            ((Slider)sender).Value = mod * StepValue;
+            var roundedValue = Math.Round(val / StepValue);
+            ((Slider)sender).Value = roundedValue * StepValue;
             lblSliderGoing.Text = "Confirmados > " + sliderGoing.Value.ToString();
         }
 

@@ -40,16 +40,16 @@ namespace Places.Droid.Renderers
             base.OnElementPropertyChanged(sender, e);
 
             var mapView = Control;
-            var mpage = (CustomMapCircle)sender;
+            var formsMap = (CustomMapCircle)sender;
 
             // Clear removes every circle, marker and overlay, so each change redraws the whole
             // list rather than adding to it.
             if (e.PropertyName.Equals("ShapeCoordinates"))
             {
-                NativeMap.MyLocationEnabled = mpage.IsShowingUser;
+                NativeMap.MyLocationEnabled = formsMap.IsShowingUser;
                 NativeMap.Clear();
-                AddSquares(mapView, mpage.ShapeCoordinates);
-                shapeCoordinates = mpage.ShapeCoordinates;
+                AddSquares(mapView, formsMap.ShapeCoordinates);
+                shapeCoordinates = formsMap.ShapeCoordinates;
             }
         }
 

@@ -95,31 +95,31 @@ namespace Places.Droid.Renderers
             base.OnElementPropertyChanged(sender, e);
 
             var mapView = Control;
-            var mpage = (CustomMapPolygon)sender;
+            var formsMap = (CustomMapPolygon)sender;
             // Polygons are added without clearing, so they stack on the shapes already drawn until
             // a CustomPins change clears the map. NativeMap is null until the map is ready; changes
             // before then are skipped, and the view model reloads both once the map reports its
             // region.
             if (e.PropertyName.Equals("ShapeCoordinates") && NativeMap != null)
             {
-                NativeMap.MyLocationEnabled = mpage.IsShowingUser;
+                NativeMap.MyLocationEnabled = formsMap.IsShowingUser;
                 // Sets the element's IsShowingUser to true; the location layer above was set from
                 // the value read before this call.
                 PositionMap();
-                AddSquares(mapView, mpage.ShapeCoordinates);
-                shapeCoordinates = mpage.ShapeCoordinates;
+                AddSquares(mapView, formsMap.ShapeCoordinates);
+                shapeCoordinates = formsMap.ShapeCoordinates;
             }
             if (e.PropertyName.Equals("CustomPins") && NativeMap != null)
             {
                 // Clear also removes polygons, so every shape drawn earlier disappears before the
                 // pins are redrawn.
                 ClearPushPins(mapView);                
-                NativeMap.MyLocationEnabled = mpage.IsShowingUser;                
-                AddPushPins(mapView, mpage.CustomPins);
+                NativeMap.MyLocationEnabled = formsMap.IsShowingUser;                
+                AddPushPins(mapView, formsMap.CustomPins);
                 _isDrawnDone = true;
                 // A snapshot for GetCustomPin; later edits to the element's collection aren't seen
                 // until this property changes again.
-                customPins = mpage.CustomPins.ToList();
+                customPins = formsMap.CustomPins.ToList();
                 // Removing first keeps exactly one handler attached across repeated pin updates,
                 // so one tap starts one activity.
                 NativeMap.InfoWindowClick -= NativeMap_InfoWindowClick;

@@ -12,7 +12,7 @@ namespace Places.Droid.Renderers
     {
         string urlTemplate;
 
-        public CustomTileProvider(int x, int y, string urlTemplate) : base(x, y)
+        public CustomTileProvider(int width, int height, string urlTemplate) : base(width, height)
         {
             this.urlTemplate = urlTemplate;
         }

@@ -29,8 +29,8 @@ namespace Places.Droid.Services
             // only basic fields such as the version name.
             get
             {
-                var pm = Forms.Context;
-                var pi = pm.PackageManager.GetPackageInfo(pm.PackageName, 0);
+                var context = Forms.Context;
+                var pi = context.PackageManager.GetPackageInfo(context.PackageName, 0);
 
                 return pi.VersionName;
             }
@@ -44,8 +44,8 @@ namespace Places.Droid.Services
         {
             get
             {
-                var pm = Forms.Context;
-                var pi = pm.PackageManager.GetPackageInfo(pm.PackageName, 0);
+                var context = Forms.Context;
+                var pi = context.PackageManager.GetPackageInfo(context.PackageName, 0);
 
                 // Invariant culture keeps the code a plain digit string, e.g. 1042, with no locale
                 // group separators.
