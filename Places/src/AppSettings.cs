@@ -30,7 +30,7 @@ namespace Places
         public string UserName
         {
             get { return Plugin.Settings.CrossSettings.Current.GetValueOrDefault("UserName", SettingsDefault); }
-            set { Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("UserName", (string)value); }
+            set { Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("UserName", value); }
         }
 
         public string Password
@@ -66,7 +66,7 @@ namespace Places
                 }
                 else
                 {
-                    Xamarin.Essentials.SecureStorage.SetAsync("Password", (string)value).GetAwaiter().GetResult();
+                    Xamarin.Essentials.SecureStorage.SetAsync("Password", value).GetAwaiter().GetResult();
                 }
                 Plugin.Settings.CrossSettings.Current.Remove("Password");
             }
@@ -75,7 +75,7 @@ namespace Places
         public string URL
         {
             get { return Plugin.Settings.CrossSettings.Current.GetValueOrDefault("Url", URLDefault); }
-            set { Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("Url", (string)value); }
+            set { Plugin.Settings.CrossSettings.Current.AddOrUpdateValue("Url", value); }
         }
 
         public static bool UseFakes

@@ -1,7 +1,5 @@
 using Android.Text.Util;
 
-using Android.Widget;
-
 using System.Linq;
 
 using Xamarin.Forms.Platform.Android;
@@ -20,8 +18,7 @@ namespace Places.Droid
             // Links are added only when the renderer first receives an element.
             if (e.OldElement == null)
             {
-                TextView view = Control;
-                Linkify.AddLinks(view, MatchOptions.All);
+                Linkify.AddLinks(Control, MatchOptions.All);
             }
         }
     }

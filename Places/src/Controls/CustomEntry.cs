@@ -51,7 +51,7 @@ namespace Places.Controls
 
         public View NextView
         {
-            get { return ((View)GetValue(NextViewProperty)); }
+            get { return (View)GetValue(NextViewProperty); }
             set { SetValue(NextViewProperty, value); }
         }
 
@@ -62,7 +62,7 @@ namespace Places.Controls
         public void OnNext()
         {
             // An exact type match, so subclasses of these views get plain Focus.
-            if (((View)NextView)?.GetType() == typeof(DropDownList_View))
+            if (NextView?.GetType() == typeof(DropDownList_View))
             {
                 KeyboardHandler.HideKeyboard();
                 if (IsFocused)
@@ -70,7 +70,7 @@ namespace Places.Controls
                 ((DropDownList_View)NextView)?.DropDownFocused();
                 KeyboardHandler.HideKeyboard();
             }
-            else if (((View)NextView)?.GetType() == typeof(DatePicker))
+            else if (NextView?.GetType() == typeof(DatePicker))
             {
                 KeyboardHandler.HideKeyboard();
                 if (IsFocused)
@@ -80,7 +80,7 @@ namespace Places.Controls
             }
             else
             {
-                ((View)NextView)?.Focus();
+                NextView?.Focus();
             }
         }
 

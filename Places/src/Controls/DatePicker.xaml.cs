@@ -167,8 +167,7 @@ namespace Places.Controls
         /// </summary>
         public void DatePickerFocused()
         {
-            var sender = this;
-            Handle_Tapped(sender, EventArgs.Empty);
+            Handle_Tapped(this, EventArgs.Empty);
         }
 
         void Handle_Tapped(object sender, EventArgs e)

@@ -180,7 +180,7 @@ namespace Places.Controls
                 if (control == null)
                     return;
                 var value = (bool)newValue;
-                control.DropDownView.ListView.IsGroupingEnabled = (bool)newValue;
+                control.DropDownView.ListView.IsGroupingEnabled = value;
                 if (value && control.GroupDisplayBinding != null)
                 {
                     control.DropDownView.ListView.GroupDisplayBinding = new Binding(control.GroupDisplayBinding);

@@ -23,7 +23,7 @@ namespace Places.DB
         }
         public IEnumerable<Favorite> GetFavorites()
         {
-            return conn.Table<Favorite>().Select(mem => mem).ToList();
+            return conn.Table<Favorite>().ToList();
         }
 
         public string AddFavorite(Favorite record)

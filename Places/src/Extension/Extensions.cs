@@ -3,10 +3,6 @@ using Xamarin.Forms;
 
 namespace Places.Extension
 {
-    using System;
-
-    using Xamarin.Forms;
-
     /// <summary>
     /// The extensions.
     /// </summary>

@@ -289,7 +289,7 @@ namespace Places.ViewModels
                     Label = GetDateTime(x.date.Value),
                     Color = new SKColor((byte)ColorMap.Red(int.Parse(x.level)), (byte)ColorMap.Green(int.Parse(x.level)), (byte)ColorMap.Blue(int.Parse(x.level)))
                 });
-                IsVisibleChart = popularTimes.Any() ? true : false;
+                IsVisibleChart = popularTimes.Any();
                 ChartData = new LineChart { Entries = entries };
             }
             catch (HttpRequestException exception)
@@ -307,8 +307,7 @@ namespace Places.ViewModels
         }
         public async Task GetCommunesAsync()
         {
-            var communes = await _suggestionService.GetCommunesLevelAsync(ConvertToDateTime(Start.Value, StartTime.Value), 999, 121);
-            Communes = communes;
+            Communes = await _suggestionService.GetCommunesLevelAsync(ConvertToDateTime(Start.Value, StartTime.Value), 999, 121);
         }
         string GetDateTime(DateTime value)
         {

@@ -159,9 +159,8 @@ namespace Places.ViewModels
                 this.Places = places.ToObservableCollection();
                 // The same list instance is stored in AppSettings.Places and PlacesOriginal, so a
                 // change to one list shows in the other.
-                var placesInit = places;
-                AppSettings.Places = placesInit;
-                PlacesOriginal = placesInit;
+                AppSettings.Places = places;
+                PlacesOriginal = places;
 
                 CountPlaces = "Total: " + this.Places.Count + " eventos";
 

@@ -100,8 +100,7 @@ namespace Places.ViewModels
 
         private bool Validate()
         {
-            bool isValidEmail = this.Email.Validate();
-            return isValidEmail;
+            return this.Email.Validate();
         }
     }
 }

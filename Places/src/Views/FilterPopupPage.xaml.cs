@@ -44,7 +44,7 @@ namespace Places.Views
 
         private void OnSliderValueChanged(object sender, ValueChangedEventArgs e)
         {
-            var val = (double)e.NewValue;
+            var val = e.NewValue;
             // Snaps to the nearest multiple of ten, e.g. 347 becomes 35 * 10 = 350. Setting Value
             // here raises ValueChanged again with the snapped value, which is already a multiple,
             // so the second pass changes nothing and the recursion stops.
@@ -56,7 +56,7 @@ namespace Places.Views
 
         private void OnSliderGoingValueChanged(object sender, ValueChangedEventArgs e)
         {
-            var val = (double)e.NewValue;
+            var val = e.NewValue;
             var roundedValue = Math.Round(val / StepValue);
             ((Slider)sender).Value = roundedValue * StepValue;
             lblSliderGoing.Text = "Confirmados > " + sliderGoing.Value.ToString();

@@ -34,7 +34,7 @@ namespace Places.Views
             {
                 // The load runs on a thread-pool thread and is not awaited, so the page shows
                 // before data arrives.
-                var task = Task.Run(async () =>  await model.InitializeAsync(null));
+                Task.Run(async () =>  await model.InitializeAsync(null));
             }
         }
 

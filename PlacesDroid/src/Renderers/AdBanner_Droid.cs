@@ -36,9 +36,7 @@ namespace Places.Droid.Renderers
 
                     // A default request with no extra options; loading starts here, before
                     // SetNativeControl attaches the view.
-                    var adParams = new AdRequest.Builder();
-
-                    adView.LoadAd(adParams.Build());
+                    adView.LoadAd(new AdRequest.Builder().Build());
 
                     // be sure to set the native control using the SetNativeControl method
                     SetNativeControl(adView);

@@ -94,10 +94,7 @@ namespace Places.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Maps.Map> e)
         {
             base.OnElementChanged(e);
-            var oldMapView = e.OldElement;
-            var newMapView = e.NewElement;
-
-            if (newMapView != null)
+            if (e.NewElement != null)
             {
                 // The cast requires the element to be a CustomMapCircle.
                 CustomMapCircle formsMap = (CustomMapCircle)e.NewElement;

@@ -230,10 +230,7 @@ namespace Places.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Maps.Map> e)
         {
             base.OnElementChanged(e);
-            var oldMapView = e.OldElement;
-            var newMapView = e.NewElement;
-
-            if (newMapView != null)
+            if (e.NewElement != null)
             {
                 CustomMapPolygon formsMap = (CustomMapPolygon)e.NewElement;
                 shapeCoordinates = formsMap.ShapeCoordinates;
@@ -265,10 +262,9 @@ namespace Places.Droid.Renderers
                     throw new Exception("Custom pin not found");
                 }
 
-                Android.Views.View view;
                 // Inflated with no parent because the map renders the returned view as an image,
                 // not into a view hierarchy.
-                view = inflater.Inflate(Resource.Layout.MapInfoWindow, null);
+                Android.Views.View view = inflater.Inflate(Resource.Layout.MapInfoWindow, null);
 
                 TextView nameTextView = view.FindViewById<TextView>(Resource.Id.mapInfoWindowTitle);
                 TextView snippetTextView = view.FindViewById<TextView>(Resource.Id.mapInfoWindowSnippet);

@@ -60,8 +60,7 @@ namespace Places.Droid.Renderers
                 {
                     // Adding the TimeSpan to today's midnight lets a DateTime format render it,
                     // e.g. 14:30 with "hh:mm tt" gives "02:30 PM".
-                    DateTime displayTime = DateTime.Today;
-                    displayTime = displayTime.Add(view.SelectedTime.Value);
+                    DateTime displayTime = DateTime.Today.Add(view.SelectedTime.Value);
                     Control.Text = displayTime.ToString(view.Format);
                     Control?.SetTextColor(view.TextColor.ToAndroid());
                 }
@@ -111,8 +110,7 @@ namespace Places.Droid.Renderers
 
                 if (view.SelectedTime.HasValue)
                 {
-                    DateTime displayTime = DateTime.Today;
-                    displayTime = displayTime.Add(view.SelectedTime.Value);
+                    DateTime displayTime = DateTime.Today.Add(view.SelectedTime.Value);
                     Control.Text = displayTime.ToString(view.Format);
                     Control?.SetTextColor(view.TextColor.ToAndroid());
                 }

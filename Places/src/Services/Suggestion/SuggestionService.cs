@@ -1,8 +1,6 @@
 using Newtonsoft.Json;
 using Places.Models;
-using Places.Services.Dialog;
 using Places.ViewModels;
-using Places.ViewModels.Base;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
@@ -32,7 +30,6 @@ namespace Places.Services.Suggestion
         {
             try
             {
-                Locator.Instance.Resolve<IDialogService>();
                 using var client = new HttpClient();
                 client.BaseAddress = new Uri(App.Settings.URL);
                 client.DefaultRequestHeaders.Accept.Clear();
@@ -65,7 +62,6 @@ namespace Places.Services.Suggestion
         {
             try
             {
-                Locator.Instance.Resolve<IDialogService>();
                 using var client = new HttpClient();
                 // Whole minutes between the two times, rounded: 10:00 to 11:30 gives 90, and an
                 // end before the start gives a negative number.
@@ -108,7 +104,6 @@ namespace Places.Services.Suggestion
         {
             try
             {
-                Locator.Instance.Resolve<IDialogService>();
                 using var client = new HttpClient();
 
                 client.BaseAddress = new Uri(App.Settings.URL);
@@ -149,7 +144,6 @@ namespace Places.Services.Suggestion
         {
             try
             {
-                Locator.Instance.Resolve<IDialogService>();
                 using var client = new HttpClient();
 
                 client.BaseAddress = new Uri(App.Settings.URL);
@@ -187,7 +181,6 @@ namespace Places.Services.Suggestion
         {
             try
             {
-                Locator.Instance.Resolve<IDialogService>();
                 using var client = new HttpClient();
 
                 client.BaseAddress = new Uri(App.Settings.URL);
