@@ -148,8 +148,8 @@ namespace Places.ViewModels
 
                 var lastLocation = new GeoLocation
                 {
-                    Latitude = -33.43076,
-                    Longitude = -70.62801
+                    Latitude = AppSettings.LatitudeDefault,
+                    Longitude = AppSettings.LongitudeDefault
                 };
 
                 // Suggestions are always requested around these fixed coordinates, not the device
