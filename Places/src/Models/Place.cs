@@ -59,36 +59,33 @@ namespace Places.Models
 
                     // The timer calls back on the main thread, so the values below are updated
                     // before the zero check reads them.
+                    // Decrement with borrow. Example: 1:00:00 becomes 0:59:59. Going below
+                    // zero clamps to 0:00:00.
+                    counter--;
+                    if (counter < 0)
                     {
-
-                        // Decrement with borrow. Example: 1:00:00 becomes 0:59:59. Going below
-                        // zero clamps to 0:00:00.
-                        counter--;
-                        if (counter < 0)
+                        counter = 59;
+                        mins--;
+                        if (mins < 0)
                         {
-                            counter = 59;
-                            mins--;
-                            if (mins < 0)
+                            mins = 59;
+                            hour--;
+                            if (hour < 0)
                             {
-                                mins = 59;
-                                hour--;
-                                if (hour < 0)
-                                {
-                                    hour = 0;
-                                    mins = 0;
-                                    counter = 0;
-                                }
+                                hour = 0;
+                                mins = 0;
+                                counter = 0;
                             }
                         }
-
-                        // Fires only when the countdown lands exactly on 00:30:00, so it fires at
-                        // most once per countdown.
-                        if (OnFinish != null && hour == 0 && mins == 30 && counter == 0 && Favorite)
-                        {
-                            OnFinish(null, Name);
-                        }
-                        Count = $"Finaliza en: {string.Format("{0:00}:{1:00}:{2:00}", hour, mins, counter)}";
                     }
+
+                    // Fires only when the countdown lands exactly on 00:30:00, so it fires at
+                    // most once per countdown.
+                    if (OnFinish != null && hour == 0 && mins == 30 && counter == 0 && Favorite)
+                    {
+                        OnFinish(null, Name);
+                    }
+                    Count = $"Finaliza en: {string.Format("{0:00}:{1:00}:{2:00}", hour, mins, counter)}";
 
                     // Reaching zero clears the running flag, so StartTimer can be called again.
                     if (hour == 0 && mins == 0 && counter == 0)
