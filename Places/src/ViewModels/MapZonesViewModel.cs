@@ -223,13 +223,13 @@ namespace Places.ViewModels
         }
 
         public ICommand CalendarCommand => new Command(OnCalendar);
-        public ICommand PlacesSelectedCommand => new Command<CommunesResult>(OnSelectPlace);
+        public ICommand PlacesSelectedCommand => new Command<CommunesResult>(OnSelectCommune);
         async void OnCalendar()
         {
             var calendar = new CalendarPopup(this);
             await Page.Navigation.PushPopupAsync(calendar);
         }
-        async void OnSelectPlace(CommunesResult item)
+        async void OnSelectCommune(CommunesResult item)
         {
             if (item != null && item.center != null)
             {
@@ -286,7 +286,7 @@ namespace Places.ViewModels
                 // LoadChart
                 var entries = popularTimes.Select(x => new Microcharts.Entry(float.Parse(x.level))
                 {
-                    Label = GetDateTime(x.date.Value),
+                    Label = GetHourLabel(x.date.Value),
                     Color = new SKColor((byte)ColorMap.Red(int.Parse(x.level)), (byte)ColorMap.Green(int.Parse(x.level)), (byte)ColorMap.Blue(int.Parse(x.level)))
                 });
                 IsVisibleChart = popularTimes.Any();
@@ -309,7 +309,7 @@ namespace Places.ViewModels
         {
             Communes = await _suggestionService.GetCommunesLevelAsync(ConvertToDateTime(Start.Value, StartTime.Value), 999, 121);
         }
-        string GetDateTime(DateTime value)
+        string GetHourLabel(DateTime value)
         {
             if (value.TimeOfDay.Hours == 0)
             {

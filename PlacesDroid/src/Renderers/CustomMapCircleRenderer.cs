@@ -48,12 +48,12 @@ namespace Places.Droid.Renderers
             {
                 NativeMap.MyLocationEnabled = formsMap.IsShowingUser;
                 NativeMap.Clear();
-                AddSquares(mapView, formsMap.ShapeCoordinates);
+                AddCircles(mapView, formsMap.ShapeCoordinates);
                 shapeCoordinates = formsMap.ShapeCoordinates;
             }
         }
 
-        public void AddSquares(MapView mapView, List<CustomCircle> shapes)
+        public void AddCircles(MapView mapView, List<CustomCircle> shapes)
         {
             // An empty list leaves the map cleared with nothing drawn; a null list throws here.
             foreach (var shape in shapes)

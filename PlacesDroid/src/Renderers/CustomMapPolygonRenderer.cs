@@ -145,9 +145,9 @@ namespace Places.Droid.Renderers
         private void AddPushPins(MapView mapView, IEnumerable<CustomCircle> pins)
         {
             // Materialized once so a lazy sequence is enumerated a single time.
-            var customPins = pins.ToList();
+            var pinList = pins.ToList();
 
-            foreach (var shape in customPins)
+            foreach (var shape in pinList)
             {
                         var circleOptions = new CircleOptions();
                         circleOptions.InvokeCenter(new LatLng(shape.PlaceData.Position.Latitude, shape.PlaceData.Position.Longitude));
